@@ -2,11 +2,9 @@ using System;
 
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 
 using Rat;
 using Rat.Dbg;
-using Rat.Mat;
 
 namespace Rat
 {

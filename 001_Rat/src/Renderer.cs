@@ -1300,7 +1300,7 @@ namespace Rat
 
           graContext.SetShaderProgram(shaders[group.SID].SProgram);
 
-          if (group.Blend == BlendMode.Off)
+          if (group.Blend == BlendMode.None)
           {
             graContext.Disable(EnableMode.Blend);
           }

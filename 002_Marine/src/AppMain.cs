@@ -9,11 +9,7 @@ namespace Marine
 	using Sce.PlayStation.Core.Input;
 	using Rat.Scn;
 	using Rat.Gra;
-	using Rat.Str;
-	using Rat.Lib;
-	using Rat.Usr;
 	using Rat.Inp;
-	using Rat.Cst;
 	using Rat.Snd;
 	using Rat.Sys;
 	using System.Diagnostics;
@@ -21,7 +17,6 @@ namespace Marine
 	using System.Collections.Concurrent;
 	using System.Threading;
 	using System.Timers;
-	using Rat.Mem;
 	using Marine.Scene;
 	
 	/// <summary>

@@ -7,19 +7,13 @@ using System.IO;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Audio;
 
-using Rat.DataTypes;
-using Rat.Gra.Renderer;
+using static Rat.Gra.Renderer;
 using Rat.Ble;
-using Rat.Loa;
 using Rat.Snd;
-using Rat.Task;
-using Rat.Utl;
 using Rat.Mot;
-using Rat.App;
 
 using Marine.Gear;
 
@@ -712,7 +706,7 @@ namespace Marine {
 				ObjeDefs.Add(objeName, new MarineObjDef());
 			}
 
-			// skel, as0 and emo are reused across loop iterations through ref. Each dictionary
+			// skel, as0 and emo are reused across loop iterations through out. Each dictionary
 			// entry keeps whatever value the call leaves in the variable at that moment.
 			Armature skel = default;
 			int actCount, ind;
@@ -720,7 +714,7 @@ namespace Marine {
 			Motion emo = default;
 
 			foreach (string name in objes) {
-				newModel.CreateArmature(ref skel, name, "Armature");
+				newModel.CreateArmature(out skel, name, "Armature");
 				ObjeDefs[name].ArmatureDef = skel;
 
 				actCount = newModel.GetActionCount(name);
@@ -728,8 +722,8 @@ namespace Marine {
 					// as0 is indexed up to actCount - 1, so the name list returned for the object
 					// must hold at least GetActionCount entries. Motions.Add also throws if two
 					// actions share a name.
-					newModel.GetActionNames(ref as0, name);
-					newModel.CreateMotion(ref emo, name, as0[ind], as0[ind]);
+					newModel.GetActionNames(out as0, name);
+					newModel.CreateMotion(out emo, name, as0[ind], as0[ind]);
 					ObjeDefs[name].Motions.Add(as0[ind], emo);
 				}
 			}
@@ -743,7 +737,7 @@ namespace Marine {
 		/// <summary>
 		/// シェーダ
 		/// </summary>
-		public ShaderID MeshShaderID = ShaderID.MBL_ALPHAON;
+		public ShaderID MeshShaderID = ShaderID.Skin;
 
 	}
 

@@ -3,7 +3,6 @@ using Sce.PlayStation.Core;
 
 using Rat;
 
-using Rat.Mtr;
 using Rat.Mot;
 using Rat.Ble;
 

@@ -288,5 +288,20 @@ namespace Marine
         /// 記録バッファ（byte[]化したもの）
         /// </summary>
         public static byte[] WriteBuffer = null;
+
+        /// <summary>
+        /// 記録のチェックサム
+        /// </summary>
+        public static int GetRecordCheckSum(string text)
+        {
+            // FNV-1a over the UTF-16 code units, so the same text gives the same value in every
+            // process, unlike string.GetHashCode.
+            uint hash = 2166136261;
+            foreach (char c in text)
+            {
+                hash = (hash ^ c) * 16777619;
+            }
+            return (int)hash;
+        }
     }
 }

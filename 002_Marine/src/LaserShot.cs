@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Marine;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Rat = Sce.PlayStation.Rat;
 
 namespace Marine
 {

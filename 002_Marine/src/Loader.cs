@@ -5,27 +5,17 @@ using System.Threading;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Rat;
-using Rat.Anm;
 using Rat.Ble;
-using Rat.Col;
 using Rat.Fil;
 using Rat.Gra;
 using Rat.Mdl;
-using Rat.Mep;
 using Rat.Mot;
-using Rat.Net;
-using Rat.Par;
 using Rat.Scn;
 using Rat.Snd;
 using Rat.Sys;
-using Rat.Ron;
-using Rat.Upd;
 using Rat.Wnd;
-using Rat.Debug;
-using Rat.Map;
 
 
 namespace Marine
@@ -36,7 +26,7 @@ namespace Marine
 	public class DefMastHave
 	{
 		public string DefName = "";
-		public Renderer.ShaderID Shader = Renderer.ShaderID.VertexLighting_U0R0;
+		public Renderer.ShaderID Shader = Renderer.ShaderID.VColor;
 
 		public DefMastHave( string name, Renderer.ShaderID shader )
 		{
@@ -68,7 +58,7 @@ namespace Marine
 			// because the requested bounds may fall outside it.
 			defs = new ModelPackage[25, 25];
 			VertexSet vertexSet = default( VertexSet );
-			Renderer.Instance().CreateVertexSet( ref vertexSet, Renderer.ShaderID.VertexLighting_U0R0 );
+			Renderer.Instance().CreateVertexSet( out vertexSet, Renderer.ShaderID.VColor );
 			// Three reusable slots for building meshes. When none is free, a model is skipped for
 			// this pass, stays counted in meshRemain and is tried again on a later pass.
 			meshSources.Add( new MeshSource( vertexSet, true, 5000, 20000 ) );
@@ -294,7 +284,7 @@ namespace Marine
 										meshRemainCount ++;
 
 										//リメッシュ
-										Renderer.Instance().CreateVertexSet( ref vertexSet, Renderer.ShaderID.VertexLighting_U0R0 );
+										Renderer.Instance().CreateVertexSet( out vertexSet, Renderer.ShaderID.VColor );
 
 										MeshSource meshSource = getMeshSourceRef();
 										if( meshSource != null )

@@ -2,7 +2,6 @@ using Sce.PlayStation.Core;
 
 using Rat;
 
-using Rat.Mtr;
 using Rat.Ble;
 using Marine.Map;
 

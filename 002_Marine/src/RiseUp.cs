@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Marine;
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
 using Marine.Gear;
 
 namespace Marine
@@ -108,7 +107,7 @@ namespace Marine
 					if (isSighted)
 					{
 						this.attackTime = RiseUp.AttackTime;
-						WorldSE.PlaySound(WorldSE.SoundKind.ENEMY_ALERT, 1.0f, Pos.X, Pos.Y);
+						WorldSE.PlaySound(MarineSE.AlertBID, 1.0f, Pos.X, Pos.Y);
 					}
 				}
 

@@ -1,7 +1,5 @@
 using Marine;
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
-using Marine.Event;
 using Marine.Gear;
 
 namespace Marine
@@ -139,7 +137,7 @@ namespace Marine
 						AttackDirectionX = attackDirectionX;
 						AttackDirectionY = attackDirectionY;
 						
-						WorldSE.PlaySound(WorldSE.SoundKind.BULLET_POP3, 1.0f, Pos.X, Pos.Y);
+						WorldSE.PlaySound(MarineSE.LaserID, 1.0f, Pos.X, Pos.Y);
 					}
 				}
 				else

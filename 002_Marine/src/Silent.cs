@@ -4,9 +4,7 @@ using System.Linq;
 using Marine;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
 using Marine.Actor;
-using Marine.Event;
 using Marine.Gear;
 
 namespace Marine
@@ -194,7 +192,7 @@ namespace Marine
 				// Both fire overrides set recovery here; without it the enemy would charge again
 				// at once.
 				PostAttackTime = SilentBase.AttackIntervalTime;
-				WorldSE.PlaySound(WorldSE.SoundKind.BULLET_POP1, 1.0f, Pos.X, Pos.Y);
+				WorldSE.PlaySound(MarineSE.LightShotID, 1.0f, Pos.X, Pos.Y);
 			}
 		}
 		
@@ -275,7 +273,7 @@ namespace Marine
 				CoreData.Chars.Add(newBullet);
 				
 				this.PostAttackTime = SilentBase.AttackIntervalTime;
-				WorldSE.PlaySound(WorldSE.SoundKind.BULLET_POP1, 1.0f, Pos.X, Pos.Y);
+				WorldSE.PlaySound(MarineSE.LightShotID, 1.0f, Pos.X, Pos.Y);
 				
 			}
 		}

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Marine;
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
-using Marine.Event;
 using Marine.Gear;
 
 namespace Marine

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Marine;
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
-using Marine.Event;
 using Marine.Gear;
 
 namespace Marine
@@ -89,7 +87,7 @@ namespace Marine
 					if (this.isCraftInSight)
 					{
 						this.attackTime = Suicide.AttackTime;
-						WorldSE.PlaySound(WorldSE.SoundKind.ENEMY_DEATH3, 1.0f, Pos.X, Pos.Y);
+						WorldSE.PlaySound(MarineSE.ExplostionBigID, 1.0f, Pos.X, Pos.Y);
 					}
 				}
 				
@@ -184,7 +182,7 @@ namespace Marine
 				impulse.Pos.Z = 0.0f;
 				CoreData.Effects.Add(impulse);
 				
-				WorldSE.PlaySound(WorldSE.SoundKind.ENEMY_DEATH1, 1.0f, Pos.X, Pos.Y);
+				WorldSE.PlaySound(MarineSE.ExplostionID, 1.0f, Pos.X, Pos.Y);
 				// Health zeroed and the actor removed before the reward drop so it cannot explode
 				// twice.
 				this.Health = 0;

@@ -26,4 +26,28 @@ namespace Marine
 		BGM,
 		LastBGM,
 	}
+
+	/// <summary>
+	/// Enemy ids of the enemies that name theirs; the others pass their id as a number.
+	/// </summary>
+	public enum CharID
+	{
+		BIT_PLANT1 = 11,
+		RDS = 12,
+		BBX = 13,
+	}
+
+	/// <summary>
+	/// Turning sense of the craft, from the slowest turn to the quickest.
+	/// </summary>
+	public enum RotateSense
+	{
+		Hard,
+		Slow,
+		SlowNormal,
+		FastNormal,
+		Normal,
+		Fast,
+		Light,
+	}
 }

@@ -2,29 +2,19 @@ using System.Diagnostics.Contracts;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Rat;
-using Rat.Anm;
 using Rat.Ble;
-using Rat.Col;
 using Rat.Fil;
 using Rat.Gra;
-using Rat.Map;
 using Rat.Mdl;
-using Rat.Mep;
 using Rat.Mot;
-using Rat.Net;
-using Rat.Par;
 using Rat.Scn;
 using Rat.Snd;
 using Rat.Sys;
-using Rat.Ron;
-using Rat.Upd;
 using Rat.Wnd;
 
 
-using Rat.Debug;
 
 
 namespace Marine

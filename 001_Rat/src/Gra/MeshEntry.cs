@@ -5,7 +5,6 @@ using Sce.PlayStation.Core.Graphics;
 
 using Rat;
 using Rat.Dbg;
-using Rat.Mat;
 
 namespace Rat.Gra
 {

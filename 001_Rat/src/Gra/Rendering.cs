@@ -1,7 +1,5 @@
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Game;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Rat.Err;
 
 namespace Rat.Gra

@@ -3,7 +3,6 @@ using Sce.PlayStation.Core.Graphics;
 
 using Rat;
 using Rat.Dbg;
-using Rat.Mat;
 using Rat.Fil;
 
 namespace Rat.Gra

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Game;
 using Sce.PlayStation.Core.Graphics;
 
 namespace Rat.Gra

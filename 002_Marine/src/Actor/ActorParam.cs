@@ -1,10 +1,6 @@
-using Rat.Math;
 using Rat.Mot;
-using Rat.MyLinq;
-using Rat.Obj;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 
 namespace Marine.Actor
 {

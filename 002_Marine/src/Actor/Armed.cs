@@ -92,7 +92,7 @@ public abstract class Armed : EnemyBase {
 		// The attention sound plays only on the frame when alert turns on, not on every frame
 		// while it stays on.
 		if(isInAlert() && !alerted){
-			WorldSE.PlaySound(WorldSE.Index.Attention, 1.0f,
+			WorldSE.PlaySound(MarineSE.AlertAID, 1.0f,
 			                  Pos.X, Pos.Y);
 		}
 		

@@ -66,7 +66,7 @@ public class ArmedHoming : Armed {
 		Veloc.Y = Rat.Angle.CalcuY(rad) * -1 *ReduceSpeed;
 		
 		//音
-		WorldSE.PlaySound(WorldSE.Index.Fire, 1.0f, Pos.X, Pos.Y);
+		WorldSE.PlaySound(MarineSE.LightShotID, 1.0f, Pos.X, Pos.Y);
 	}
 	
 }

@@ -6,7 +6,6 @@ using Sce.PlayStation.Core;
 using Rat;
 
 using Marine.Actor;
-using Marine.Actor.AI;
 
 
 namespace Marine.Actor {

@@ -1,11 +1,9 @@
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Audio;
 using Rat;
-using Rat.Enumerable;
 using Marine;
 using Marine.Actor;
 using Marine.View;
@@ -659,7 +657,7 @@ namespace Marine.Actor
 			this.ID = newID;
 			this.WeaponRef = newWeaponRef;
 			Marine.Gear.WeaponType wt = newWeaponRef.WType;
-			Marine.Gear.ItemRarity rare = newWeaponRef.GetRarity();
+			int rare = newWeaponRef.GetRarity();
 			
 			this.StayType = stayType;
 			this.DType = DropType.Weapon;

@@ -182,7 +182,7 @@ public class ExplosiveShot : EnemyBase {
 		ip.Pos.Z = 0;
 		CoreData.Effects.Add( ip );
 		
-		WorldSE.PlaySound(WorldSE.Index.Explosion, 1.0f,
+		WorldSE.PlaySound(MarineSE.ExplostionID, 1.0f,
 		                  Pos.X, Pos.Y);
 		
 		//---

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Rat;
-using Rat.Gfx;
 using Rat.Snd;
 using Sce.PlayStation.Core;
 

@@ -1,5 +1,4 @@
 using Rat;
-using Rat.Gfx;
 using Sce.PlayStation.Core;
 using Rat.Snd;
 using System.Collections.Generic;

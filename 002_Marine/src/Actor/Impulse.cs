@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Rat.Obj;
-using Rat.Gfx;
 
 namespace Marine.Actor
 {

@@ -37,7 +37,7 @@ namespace Marine.Actor
         /// An unmapped weapon type gives an empty path.
         /// </summary>
         public static string TypeToPath(Marine.Gear.WeaponType wType) {
-            if (wType == Marine.Gear.WeaponType.Pulse) {
+            if (wType == Marine.Gear.WeaponType.Burst) {
                 return MeshFilePath1;
             }
             if (wType == Marine.Gear.WeaponType.Spread) {
@@ -56,7 +56,7 @@ namespace Marine.Actor
         }
 
         public static string TypeToMeshName(Marine.Gear.WeaponType wType) {
-            if (wType == Marine.Gear.WeaponType.Pulse) {
+            if (wType == Marine.Gear.WeaponType.Burst) {
                 return MeshName1;
             }
             if (wType == Marine.Gear.WeaponType.Spread) {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
 
 namespace Marine.Actor
 {

@@ -2,8 +2,6 @@ namespace Marine.Actor
 {
 	using System.Collections.Generic;
 	using Sce.PlayStation.Core;
-	using Rat.Bdy;
-	using Rat.Bel;
 
 	public class MusicDisc : WorldActor
 	{

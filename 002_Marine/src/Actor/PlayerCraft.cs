@@ -111,7 +111,7 @@ namespace Marine.Actor
 		private float analogRY = 0.0f;
 
 		public PlayerCraft(float newPosX, float newPosY, float newAngleRad)
-			: base(Character.Side.Player, newPosX, newPosY, newAngleRad, BaseMaxHealth,PlayerCraft.MeshFilePath, PlayerCraft.MeshName)
+			: base(Side.Player, newPosX, newPosY, newAngleRad, BaseMaxHealth,PlayerCraft.MeshFilePath, PlayerCraft.MeshName, false, false)
 		{
 		}
 
@@ -137,7 +137,7 @@ namespace Marine.Actor
 		/// </summary>
 		protected override void updateImpl(float subTime)
 		{
-			setMotion(PlayerCraft.MotionIDWalk);
+			setMotion(PlayerCraft.MotionIDWalk, 0.0f, false, true);
 			
 			updateMoving(subTime);
 			updateFiring(subTime);

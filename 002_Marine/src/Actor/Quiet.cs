@@ -48,7 +48,7 @@ namespace Marine.Actor
 		}
 
 		protected override void initializeImpl(){
-			hitCubes.Add( new HitCube( HitRadius, 0, 0, 0 ) );
+			hitCubes.Add( new HitCube( HitRadius, 0, 0, 0, -1 ) );
 		}
 
 		// バリアント毎の更新

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Sce.PlayStation.Core;
-using Rat = Sce.PlayStation.Rat;
 
 namespace Marine.Actor
 {
@@ -210,8 +209,8 @@ namespace Marine.Actor
 			updateAnimation( subTime );
 			// The quaternion is rebuilt from scratch each frame: tipped onto its side, then turned
 			// to face Angle plus π.
-			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 1, 0), -MathHelper.PiOver2 );
-			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 0, 1), Angle.Rad+MathHelper.Pi )*Quat;
+			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 1, 0), -(FMath.PI / 2) );
+			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 0, 1), Angle.Rad+FMath.PI )*Quat;
 			updateHitCubes();
 			UpdateSlow(subTime);
 			if( alertTime>0 )
@@ -334,8 +333,8 @@ namespace Marine.Actor
 			
 			updateVisibility( subTime );
 			updateAnimation( subTime*0.5f );
-			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 1, 0), -MathHelper.PiOver2 );
-			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 0, 1), Angle.Rad+MathHelper.Pi )*Quat;
+			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 1, 0), -(FMath.PI / 2) );
+			Quat = Sce.PlayStation.Core.Quaternion.RotationAxis( new Sce.PlayStation.Core.Vector3(0, 0, 1), Angle.Rad+FMath.PI )*Quat;
 			updateHitCubes();
 		}
 		

@@ -1,5 +1,3 @@
-using Rat.Loader;
-using Rat.Math;
 using Sce.PlayStation.Core;
 namespace Marine.Actor
 {

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Rat;
 using Rat.Mdl;
-using Rat.Graphics;
-using Rat.Graphics.Effect;
-using Rat.Light;
 
 
 namespace Marine.Actor

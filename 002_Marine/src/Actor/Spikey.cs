@@ -164,7 +164,7 @@ namespace Marine.Actor
 
 		// hitCubesの設定
 		protected override void createHitSphere(){
-			hitCubes.Add( new HitCube( 5 ) );
+			hitCubes.Add( new HitCube( 5, 0, 0, 0, -1 ) );
 		}
 	}
 
@@ -191,7 +191,7 @@ namespace Marine.Actor
 		// hitCubesの設定
 		protected override void createHitSphere(){
 			// Radius 15 is three times the small Spikey's radius.
-			hitCubes.Add( new HitCube( 5*3 ) );
+			hitCubes.Add( new HitCube( 5*3, 0, 0, 0, -1 ) );
 		}
 
 

@@ -1,4 +1,3 @@
-using Rat.Obj;
 using Sce.PlayStation.Core;
 namespace Marine.Actor
 {

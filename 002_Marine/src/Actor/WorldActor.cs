@@ -3,27 +3,17 @@ using System.Diagnostics.Contracts;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Rat;
-using Rat.Anm;
 using Rat.Ble;
-using Rat.Col;
 using Rat.Fil;
 using Rat.Gra;
-using Rat.Map;
 using Rat.Mdl;
-using Rat.Mep;
 using Rat.Mot;
-using Rat.Net;
-using Rat.Par;
 using Rat.Scn;
 using Rat.Snd;
 using Rat.Sys;
-using Rat.Ron;
-using Rat.Upd;
 using Rat.Wnd;
-using Rat.Debug;
 
 
 namespace Marine.Actor
@@ -329,10 +319,10 @@ namespace Marine.Actor
 			if( MotPosture == null ) {
 				return;
 			}
-			// Unite is used when the motion does not repeat.
-			RepeatMode rep = RepeatMode.Unite;
+			// Stop is used when the motion does not repeat.
+			RepeatMode rep = RepeatMode.Stop;
 			if( repeat == true ) {
-				rep = RepeatMode.Loop;
+				rep = RepeatMode.Repeat;
 			}
 			if( reset == true ) {
 				MotPosture.SetMotionWithReset( DefRef.Motions[motName], 0.0f, rep );

@@ -167,7 +167,7 @@ namespace Marine.Actor
 		// hitCubesの設定
 		protected override void createHitSphere(){
 			// 大きさのみ設定
-			hitCubes.Add( new HitCube( 5 ) );
+			hitCubes.Add( new HitCube( 5, 0, 0, 0, -1 ) );
 		}
 	}
 

@@ -1,14 +1,9 @@
 using Rat;
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Graphics;
-using Marine.Calc;
-using Marine.Character;
-using Marine.Effect;
 using Marine.Gear;
 using Marine.Scene;
-using Marine.Title;
 
 namespace Marine.Actor
 {
@@ -193,7 +188,7 @@ namespace Marine.Actor
 					// The ram starts in the same frame the wind-up reaches zero or below, so no
 					// frame is spent idle between them.
 					attackTime = AttackTime; 
-					WorldSE.PlaySound ( ( int )SEType.VenomSpin, 1, Pos.X, Pos.Y ); //アクセントにエフェクト
+					WorldSE.PlaySound ( ( int )MarineSE.BladeID, 1, Pos.X, Pos.Y ); //アクセントにエフェクト
 					
 					//疑似ベクトルから一定間隔のエフェクト生成
 					for ( int i = 0; i < 9; i++ ) {

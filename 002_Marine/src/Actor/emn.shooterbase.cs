@@ -1,7 +1,5 @@
 using System;
 using Rat;
-using Marine.Character;
-using Marine.Effect;
 using Marine.Gear;
 using Sce.PlayStation.Core;
 
@@ -208,7 +206,7 @@ namespace Marine.Actor
 					// charge plus 2 s of cooldown, both scaled by SlowRatio.
 					AttackIntervalLeft = AttackIntervalTime;
 					
-						WorldSE.PlaySound ( ( int )SEType.VenomShot, 1, Pos.X, Pos.Y );
+						WorldSE.PlaySound ( ( int )MarineSE.LightShotID, 1, Pos.X, Pos.Y );
 				}
 			} else if ( isInAlert() && AttackIntervalLeft <= 0 ) {
 				// The target is the last known position, which may be a sound origin rather than

@@ -1,15 +1,10 @@
 using System;
 using Rat;
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Graphics;
-using Marine.Calc;
-using Marine.Character;
-using Marine.Effect;
 using Marine.Gear;
 using Marine.Scene;
-using Marine.Title;
 
 namespace Marine.Actor
 {
@@ -144,7 +139,7 @@ namespace Marine.Actor
 			// The facing is snapped to 0 or Pi by the sign of the cosine, so the fish always faces
 			// straight left or right.
 			if ( System.Math.Cos ( newAngleRad ) < 0 ) {
-				Angle.Rad = MathHelper.Pi;
+				Angle.Rad = FMath.PI;
 			} else {
 				Angle.Rad = 0;
 			}
@@ -238,7 +233,7 @@ namespace Marine.Actor
 					// so 2 s of the 5 s interval remain after a 3 s attack.
 					attackTime = AttackTime;
 					attackIntervalLeft = AttackIntervalTime;
-					WorldSE.PlaySound ( ( int )SEType.VenomDrian, 1, Pos.X, Pos.Y );
+					WorldSE.PlaySound ( ( int )MarineSE.GrowlID, 1, Pos.X, Pos.Y );
 				}
 			}
 			

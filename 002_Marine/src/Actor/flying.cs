@@ -1,7 +1,6 @@
 using System;
 using Rat;
 using Marine.Gear;
-using Marine.Effect;
 using Sce.PlayStation.Core;
 
 namespace Marine.Actor

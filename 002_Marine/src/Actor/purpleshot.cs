@@ -1,6 +1,4 @@
 using Rat;
-using Marine.Character;
-using Marine.Effect;
 using Marine.Gear;
 
 namespace Marine.Actor

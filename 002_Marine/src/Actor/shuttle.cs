@@ -129,7 +129,7 @@ namespace Marine.Actor
 			if ( isHit ) {
 				// A wall contact turns the shuttle around by Pi. If it stays inside the wall, it
 				// can flip back and forth every frame.
-				Angle.Rotate ( MathHelper.Pi );
+				Angle.Rotate ( FMath.PI );
 			}
 
 			//---モーションの再生---

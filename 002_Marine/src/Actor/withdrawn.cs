@@ -1,7 +1,5 @@
 using System;
 using Rat;
-using Marine.Character;
-using Marine.Effect;
 using Marine.Gear;
 using Sce.PlayStation.Core;
 
@@ -213,7 +211,7 @@ namespace Marine.Actor
 					// A fixed 0.5 s recovery follows every shot. The cooldown starts only when
 					// this recovery ends.
 					PostAttackTime = 0.5f;
-					WorldSE.PlaySound ( ( int )SEType.VenomLaser, 1, Pos.X, Pos.Y );
+					WorldSE.PlaySound ( ( int )MarineSE.LaserID, 1, Pos.X, Pos.Y );
 				}
 				
 			} else if ( PostAttackTime > 0 ) {
@@ -313,7 +311,7 @@ namespace Marine.Actor
 				WoundTime = 0.2f;
 				
 			} else {
-				WorldSE.PlaySound ( ( int )SEType.VenomGuard, 1, Pos.X, Pos.Y );
+				WorldSE.PlaySound ( ( int )MarineSE.MetalImpactID, 1, Pos.X, Pos.Y );
 				WithdrawnWall shield = new WithdrawnWall ( );
 				shield.Pos.X = Pos.X + 0;
 				shield.Pos.Y = Pos.Y + 0;

@@ -1,5 +1,3 @@
-using Rat.Gfx;
-using Rat.Loader;
 using Rat.Scn;
 using Rat.Sys;
 using Marine.View;

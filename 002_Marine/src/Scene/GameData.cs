@@ -7,28 +7,20 @@ using System.IO;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 //
 using Rat;
-using Rat.Anm;
 using Rat.Ble;
-using Rat.Col;
 using Rat.Fil;
 using Rat.Gra;
 using Rat.Mdl;
-using Rat.Mep;
 using Rat.Mot;
-using Rat.Par;
 using Rat.Scn;
 using Rat.Snd;
 using Rat.Sys;
-using Rat.Ron;
-using Rat.Upd;
 using Rat.Wnd;
 
 
-using Rat.Debug;
 
 
 namespace Marine.Scene
@@ -197,7 +189,7 @@ namespace Marine.Scene
 			// リクエストの追加
 			Renderer.Instance().AddRenderRequestGroup(
 				"", true, new Vector4( 0.0f, 0.0f, 0.0f, 1.0f ), false, false,
-				BlendMode.Sort, Renderer.ShaderID.VertexLighting_U0R0 ); //存在は確認したが、使用先では未使用のｼｪｰﾀﾞｰ
+				BlendMode.None, Renderer.ShaderID.VColor ); //存在は確認したが、使用先では未使用のｼｪｰﾀﾞｰ
 		}
 
 		// デバッグ用テキストリストをシーン毎に追加

@@ -9,8 +9,6 @@ using Rat.Scn;
 using Rat.Gra;
 using Rat.Inp;
 using Rat.Wnd;
-using Rat.Wnd.Ctrls;
-using Rat.Coll;
 using Rat.Snd;
 using Marine.View;
 
@@ -26,7 +24,7 @@ namespace Marine.Scene
 		public MainData parentDataRef;//親データ
 
 		//ビュー
-		public LoadView LoadView = new LoadView();
+		public LoadMapView LoadView = new LoadMapView();
 
 		public Dictionary< ShaderID, bool > LoadedShader = new Dictionary< ShaderID, bool >();
 
@@ -248,20 +246,20 @@ namespace Marine.Scene
 
 			//シェーダー
 			bool isShaderLoaded = false;
-			// Entries end at index 8 and the loop breaks at 9. Index 3 maps to DebugLine, the same
+			// Entries end at index 8 and the loop breaks at 9. Index 3 maps to VColor, the same
 			// shader used as the default.
 			for( int shaderIndex = 0; shaderIndex <= 9; shaderIndex ++ )
 			{
-				ShaderID shaderID = ShaderID.DebugLine;
-				if( shaderIndex == 0 ) shaderID = ShaderID.BrainUntexWide;
-				if( shaderIndex == 1 ) shaderID = ShaderID.BrainUntexWideRim;
-				if( shaderIndex == 2 ) shaderID = ShaderID.BrainWideDissolve00;
-				if( shaderIndex == 3 ) shaderID = ShaderID.DebugLine;
-				if( shaderIndex == 4 ) shaderID = ShaderID.TexturedUnlit;
-				if( shaderIndex == 5 ) shaderID = ShaderID.GlassWideRim;
-				if( shaderIndex == 6 ) shaderID = ShaderID.GlassWide;
-				if( shaderIndex == 7 ) shaderID = ShaderID.StarUnlit;
-				if( shaderIndex == 8 ) shaderID = ShaderID.SkyDome;
+				ShaderID shaderID = ShaderID.VColor;
+				if( shaderIndex == 0 ) shaderID = ShaderID.Skin;
+				if( shaderIndex == 1 ) shaderID = ShaderID.SkinColor;
+				if( shaderIndex == 2 ) shaderID = ShaderID.SkinFill;
+				if( shaderIndex == 3 ) shaderID = ShaderID.VColor;
+				if( shaderIndex == 4 ) shaderID = ShaderID.Simple;
+				if( shaderIndex == 5 ) shaderID = ShaderID.SpriteFill;
+				if( shaderIndex == 6 ) shaderID = ShaderID.Sprite;
+				if( shaderIndex == 7 ) shaderID = ShaderID.SpriteColor;
+				if( shaderIndex == 8 ) shaderID = ShaderID.SpriteMaineShadow;
 				if( shaderIndex > 8 ) break;
 
 				// The first time a shader is seen, its state as the renderer reports it is cached,
@@ -314,7 +312,7 @@ namespace Marine.Scene
 				// Japanese uses the English file.
 				if( progress == false )
 				{
-					if( gameData.SelectedLanguage == Defs.Language.Japanese )
+					if( gameData.SelectedLanguage == GameData.Language.Japanese )
 					{
 						CoreData.EventDefs.LoadFromFile( "World/EventJapanese.txt" );
 					}
@@ -675,7 +673,7 @@ namespace Marine.Scene
 
 			string loadFailes = "";
 			float mesPosX = 0.0f, mesPosY = 0.0f, mesPosZ = 0.0f;
-			ShaderID shaderID = ShaderID.BrainUntexWide;
+			ShaderID shaderID = ShaderID.Skin;
 
 			//-------------------------
 			//キャラクタの読み込み
@@ -683,7 +681,7 @@ namespace Marine.Scene
 			{
 				string fileName = "";
 				float mesPos_X = 0.0f, mesPos_Y = 0.0f, mesPos_Z = 0.0f;
-				ShaderID sd = ShaderID.BrainUntexWide;
+				ShaderID sd = ShaderID.Skin;
 
 				if( index == 0 ){ fileName = "Actor/player.txt"; }
 				if( index == 1 ){ fileName = "Actor/save.txt"; }
@@ -738,8 +736,8 @@ namespace Marine.Scene
 
 				// Index 48 is a map backdrop, so it uses the textured shader instead of the actor
 				// shader.
-				if( index >= 0 && index <= 47 ){ sd = ShaderID.BrainUntexWide; }
-				if( index >= 48 && index <= 48 ){ sd = ShaderID.TexturedUnlit; }
+				if( index >= 0 && index <= 47 ){ sd = ShaderID.Skin; }
+				if( index >= 48 && index <= 48 ){ sd = ShaderID.Simple; }
 
 				if( fileName == "" )break;
 
@@ -807,7 +805,7 @@ namespace Marine.Scene
 						if( !meshList.Contains( info.MeshName ) )
 						{
 							//全般
-							Renderer.Instance().CreateVertexSet( ref vertexSet, newActorDef.MeshShaderID );
+							Renderer.Instance().CreateVertexSet( out vertexSet, newActorDef.MeshShaderID );
 
 							int faceCount = CoreData.ActorDefs[ loadFailes ].MapModel.GetFaceCount( info.MeshName );
 							// Three vertices per face, so a mesh with 100 faces gets 300 vertices.
@@ -837,7 +835,7 @@ namespace Marine.Scene
 		{
 			// One render group using the textured shader, with black as the given colour.
 			Rat.Gra.Renderer.Instance().AddRenderRequestGroup(
-				"", true, new Vector4( 0.0f, 0.0f, 0.0f, 1.0f ), true, true, BlendMode.Normal, ShaderID.TexturedUnlit );
+				"", true, new Vector4( 0.0f, 0.0f, 0.0f, 1.0f ), true, true, BlendMode.Alpha, ShaderID.Simple );
 		}
 	}
 }

@@ -9,7 +9,6 @@ using Marine.View;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
-using Sce.PlayStation.Core.Imaging;
 
 namespace Marine.Scene
 {

@@ -5,9 +5,6 @@ namespace Marine.Scene
 	using Rat.Scn;
 	using Rat.Inp;
 	using Rat.Gra;
-	using Rat.Str;
-	using Rat.Usr;
-	using Rat.Cst;
 	
 	/// <summary>
 	/// Scene data shared at app level; each GameData keeps a reference to it.

@@ -6,15 +6,11 @@ using Sce.PlayStation.Core;
 
 using Rat.Wnd;
 using Rat.Scn;
-using Rat.Eff;
 using Rat.Inp;
-using Rat.Mat;
 using Rat.Snd;
 using Rat.Gra;
-using Rat.Ect;
 using Rat.Dbg;
 using Rat.Err;
-using Rat.Utl;
 
 using Marine.Scene;
 
@@ -619,7 +615,7 @@ namespace Marine.Scene
         protected virtual bool updateImplMarine(float subTime)
         {
             // ゲーム待機中
-            if (gameData.NextSubscnene == GameData.SubsceneType.Startup)
+            if (gameData.NextSubscnene == GameData.SubsceneType.Init)
             {
                 SubScene = new InitGame();
                 SubScene.Initialize(gameData);
@@ -847,18 +843,18 @@ namespace Marine.Scene
                 // Each spriter mesh gets its own render group with the vertex-position-UV-colour
                 // shader. The sixteen numbers form an identity matrix, so meshes are drawn at the
                 // coordinates the spriters built.
-                Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.BM_NORMAL, Renderer.ShaderID.VERTEX_PUC);
+                Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.Alpha, Renderer.ShaderID.SpriteColor);
                 Renderer.Instance().AddMeshRenderRequest(spriterList[n].GetMeshName(), 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0, 1f, 1f ,1f ,1f ,1f);
             }
 
             // The text mesh is queued after all sprite meshes, so text draws on top of sprites.
-            Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.BM_NORMAL, Renderer.ShaderID.VERTEX_PUC);
+            Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.Alpha, Renderer.ShaderID.SpriteColor);
             Renderer.Instance().AddMeshRenderRequest(gameData.AsciiWriter.GetMeshName(), 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0, 1f, 1f ,1f ,1f ,1f);
 
             // debug writer
             if (true == Config.Debug)
             {
-                Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.BM_NORMAL, Renderer.ShaderID.VERTEX_PU);
+                Renderer.Instance().AddRenderRequestGroup("", false, new Vector4(0,0,0,1f), false, false, BlendMode.Alpha, Renderer.ShaderID.Sprite);
                 Renderer.Instance().AddMeshRenderRequest(gameData.DebugWriter.GetMeshName(), 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0, 1f, 1f ,1f ,1f ,1f);
             }
         }

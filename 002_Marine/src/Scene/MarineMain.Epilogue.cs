@@ -3,15 +3,11 @@ namespace Marine.Scene
 	using System;
 	using Rat;
 	using Rat.Gra;
-	using Rat.Grp;
 	using Rat.Inp;
 	using Rat.Scn;
 	using Sce.PlayStation.Core;
 	using Sce.PlayStation.Core.Graphics;
 	using Rat.Wnd;
-	using Rat.Les;
-	using Rat.Bel;
-	using Rat.Cam;
 	using Marine.View;
 
 	public class EpilogueData : SceneDataBase

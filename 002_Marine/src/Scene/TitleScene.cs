@@ -37,6 +37,7 @@ namespace Marine.Scene
 			spriterList.Add (titleData.TitleAddSpriter);
 			// Starts on continue only when a record exists, otherwise on new game.
 			titleData.TitleView = new TitleView (recordExists () ? 0 : 1);
+			CurrsorIdx = titleData.TitleView.CursorIndex;
 			viewList.Add (titleData.TitleView);
 			int enterID = 0;
 			// Settings are read from the save file before the views are given the language and
@@ -142,7 +143,7 @@ namespace Marine.Scene
 		{
 			Renderer.Instance ().
 				AddRenderRequestGroup ("", false, new Vector4 (0, 0, 0, 1), false, false, 
-			                       BlendMode.None, Renderer.ShaderID.Textured);
+			                       BlendMode.None, Renderer.ShaderID.SpriteColor);
 			Renderer.Instance ().
 				AddMeshRenderRequest (titleData.TitleSpriter.GetMeshName (),
 				                      1.0f, 0.0f, 0.0f, 0.0f,
@@ -152,7 +153,7 @@ namespace Marine.Scene
 				                      1.0f, 1.0f, 1.0f, 1.0f);
 			Renderer.Instance ().
 				AddRenderRequestGroup ("", false, new Vector4 (0, 0, 0, 1), false, false, 
-			                       BlendMode.Addition, Renderer.ShaderID.Textured);
+			                       BlendMode.Add, Renderer.ShaderID.SpriteColor);
 			Renderer.Instance ().
 				AddMeshRenderRequest (titleData.TitleAddSpriter.GetMeshName (),
 				                      1.0f, 0.0f, 0.0f, 0.0f,
@@ -199,9 +200,8 @@ namespace Marine.Scene
 
 			}
 			
-			// The checksum is compared against string.GetHashCode, so it only matches on a runtime
-			// whose hash gives the same value it gave when saved.
-			if (isRecord && totalText.GetHashCode () != checkSum) {
+			// The checksum is the record's stable hash, the one the record writer stores.
+			if (isRecord && CoreData.GetRecordCheckSum (totalText) != checkSum) {
 				language = 1;
 				enterButton = 0;
 				return;

@@ -1,5 +1,4 @@
 using Marine.Gear;
-using Rat.Struct;
 using Rat;
 using Rat.Wnd;
 

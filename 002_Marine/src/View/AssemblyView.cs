@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 
 using Rat.Wnd;
-using Rat.Base;
 using Rat.Inp;
 
 using Marine.Gear;
-using Marine.Utility;
 
 namespace Marine.View
 {
@@ -212,19 +210,19 @@ namespace Marine.View
         {
             if (GPad.Instance().CheckTrigUp())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 YesNoDialog.CurrsorIdx = 0;
             }
 
             if (GPad.Instance().CheckTrigDown())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 YesNoDialog.CurrsorIdx = 1;
             }
 
             if (MarineInput.CheckTrigEnter())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
                 // Only row 1 removes the weapon. Enter on either row returns to weapon selection.
                 if (YesNoDialog.CurrsorIdx == 1)
                 {
@@ -242,7 +240,7 @@ namespace Marine.View
 
             if (MarineInput.CheckTrigCancel())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
                 phase = AssemblyPhase.SelectWeapon;
                 YesNoDialog.Hide();
                 return;
@@ -265,7 +263,7 @@ namespace Marine.View
 
             if (GPad.Instance().CheckTrigUp())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 equipCursor--;
 
                 if (equipCursor < 0)
@@ -276,7 +274,7 @@ namespace Marine.View
 
             if (GPad.Instance().CheckTrigDown())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 equipCursor++;
 
                 if (equipCursor >= 4)
@@ -287,7 +285,7 @@ namespace Marine.View
 
             if (GPad.Instance().CheckTrigTriangle())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 
                 // The sort runs with the current order and then advances it, so repeated presses
                 // cycle through 0, 1, 2, 0.
@@ -303,7 +301,7 @@ namespace Marine.View
 
             if (MarineInput.CheckTrigEnter())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 
                 StatusView.ChangeMode(StoreInventStatusView.Mode.EQUIP_WEP);
 
@@ -317,7 +315,7 @@ namespace Marine.View
             //装備解除
             if (GPad.Instance().CheckTrigSquare() == true)
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.DISCARD, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.EquipOutID, 0.7f);
                 var eq = inventoryRef.GetEquipRef(equipCursor);
                 // A negative WeaponIndex means the slot is empty, so the discard sound still plays
                 // but nothing gets unequipped.
@@ -334,7 +332,7 @@ namespace Marine.View
                 // Cancel plays the refusal sound and the screen stays open.
                 if (inventoryRef.GetTotalWeaponWeight() <= 400)
                 {
-                    Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+                    Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
                     phase = AssemblyPhase.Close;
                     // Panels slide out. IsFinished turns true only once every panel has finished
                     // moving.
@@ -342,7 +340,7 @@ namespace Marine.View
                 }
                 else
                 {
-                    Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.NGCANCEL, 0.7f);
+                    Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.CancelID, 0.7f);
                 }
             }
 
@@ -372,28 +370,28 @@ namespace Marine.View
         {
             if (GPad.Instance().CheckTrigUp())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 Store.Core.MoveCurrsorY(-1);
                 UpdateInfo();
             }
 
             if (GPad.Instance().CheckTrigDown())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 Store.Core.MoveCurrsorY(1);
                 UpdateInfo();
             }
 
             if (GPad.Instance().CheckTrigLeft())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 Store.Core.MoveCurrsorX(-1);
                 UpdateInfo();
             }
 
             if (GPad.Instance().CheckTrigRight())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
                 Store.Core.MoveCurrsorX(1);
                 UpdateInfo();
             }
@@ -424,7 +422,7 @@ namespace Marine.View
 
                     if (equipped == false)
                     {
-                        Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+                        Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
                         phase = AssemblyPhase.ValidateDel;
 
                         YesNoDialog.SetWeaponName(inventoryRef.GetWeaponRef(Store.Core.CurrsorIdx).Name);
@@ -432,7 +430,7 @@ namespace Marine.View
                     }
                     else
                     {
-                        Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.NGCANCEL, 0.7f);
+                        Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.CancelID, 0.7f);
                     }
                 }
             }
@@ -443,14 +441,14 @@ namespace Marine.View
                 // Enter on a cell with no weapon empties the current slot instead of filling it.
                 if (weapon.Exist == true)
                 {
-                    Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.EQUIP, 0.7f);
+                    Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.EquipID, 0.7f);
                     inventoryRef.EquipWeapon(equipCursor, Store.Core.CurrsorIdx);
                     // CheckNewIcon is called only with the index of the weapon just equipped.
                     Store.Core.CheckNewIcon(Store.Core.CurrsorIdx);
                 }
                 else
                 {
-                    Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.DISCARD, 0.7f);
+                    Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.EquipOutID, 0.7f);
                     inventoryRef.UnequipWeapon(equipCursor);
                 }
 
@@ -468,7 +466,7 @@ namespace Marine.View
             if (MarineInput.CheckTrigCancel())
             {
                 //ストア選択モード終了
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
 
                 StatusView.ChangeMode(StoreInventStatusView.Mode.EQUIP);
 
@@ -481,7 +479,7 @@ namespace Marine.View
             //ソート
             if (GPad.Instance().CheckTrigTriangle())
             {
-                Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+                Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 
                 inventoryRef.SortWeapons(SortOrder);
                 SortOrder++;

@@ -82,7 +82,7 @@ namespace Marine.View
 		    SubWindow.Add(NumContainor);
 
 			Num = new ItemNumberView(3, false, false);
-			Num.SetColor3(VSDefs.ItemView.Bkn.LiteBlue);
+			Num.SetColor3(0);    // ColA
 			Num.ScaleX = 0.45f;
 			Num.ScaleY = 0.5f;
 			Num.ColumnSpan = -3f;
@@ -158,7 +158,7 @@ namespace Marine.View
 			else
 			{
 				NumberEffectTime = -1;
-			    Num.SetColor3(VSDefs.ItemView.Bkn.LiteBlue);
+			    Num.SetColor3(0);    // ColA
 			    NumContainor.ScaleX = NumContainor.ScaleY = 1.0f;
 			    NumContainor.PosX = 25f;
 			}
@@ -182,12 +182,12 @@ namespace Marine.View
 				NumberEffectTime += subTime;
 				NumContainor.PosX = VSDefs.Anim.add(current_pos, 25f, NumberEffectTime, 0.5f);
 				NumContainor.ScaleX = NumContainor.ScaleY = VSDefs.Anim.add(current_size, 1f, NumberEffectTime, 0.5f);
-				Num.SetColor3(VSDefs.ItemView.Bkn.White);
+				Num.SetColor3(6);    // white
 				
 				if(NumberEffectTime>0.5f)
 				{
 					NumberEffectTime = -1;
-			        Num.SetColor3(VSDefs.ItemView.Bkn.LiteBlue);
+			        Num.SetColor3(0);    // ColA
 				}
 			}
 		}

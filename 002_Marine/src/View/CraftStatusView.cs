@@ -5,7 +5,6 @@ using Sce.PlayStation.Core.Graphics;
 
 using Marine;
 using Marine.Actor;
-using Marine.Resource;
 using Marine.Gear;
 using Marine.View;
 using Rat;
@@ -199,7 +198,7 @@ namespace Marine.View {
 					break;
 				case 1:
 					foreach (CraftHealth health in Health) {
-						if (health.getEffectMode() != CraftHealth.EFFECT_MODE.NONE) {
+						if (health.getEffectMode() != 0) {
 							return;
 						}
 					}

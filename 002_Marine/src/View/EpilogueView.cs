@@ -47,7 +47,7 @@ namespace Marine.View
 				float wl = word.Length;
 
 				// English lines are centred as if each character were half as wide.
-				if ((int)Language.ID == (int)Language.IDs.EN)
+				if (Language.ID == LanguageID.English)
 					wl *= 0.5f;
 
 				this.PosX = (960 - (this.TextSize * this.ScaleX * wl)) / 2;

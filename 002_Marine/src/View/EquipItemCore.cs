@@ -44,7 +44,7 @@ namespace Marine.View
             this.ScaleX = 1;
             this.ScaleY = 1;
             this.AlignH = Rat.AlignH.Left;
-            this.AlignV = Rat.AlignV.Up;
+            this.AlignV = Rat.AlignV.Top;
             this.Mount = mout_src;
             // Starts at X 0 with SELECT_SHIFT_X as the other end, so goInMotion and goOutMotion
             // slide the row by 50 units.

@@ -54,7 +54,7 @@ namespace Marine.View
             this.ScaleX = 1.0f;
             this.ScaleY = 1;
             this.AlignH = Rat.AlignH.Left;
-            this.AlignV = Rat.AlignV.Up;
+            this.AlignV = Rat.AlignV.Top;
             this.Mount = mout_src;
             this.setY(0f);
             this.setX(0, SELECT_SHIFT_X);

@@ -19,7 +19,7 @@ namespace Marine.View
             this.ScaleX = 1;
             this.ScaleY = 1;
             this.AlignH = Rat.AlignH.Left;
-            this.AlignV = Rat.AlignV.Up;
+            this.AlignV = Rat.AlignV.Top;
 
             this.Core = new EquipItemCore2(this, eq_idx);
             this.SubWindow.Add(this.Core);

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 
 using Rat.Wnd;
-using Rat.Base;
 
 using Marine.Gear;
-using Marine.Utility;
 
 namespace Marine.View
 {

@@ -1,13 +1,7 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 
-using Rat.Math;
-using Rat.Graphics;
-using Rat.Graphics.Common;
-using Rat.UI.Inspector;
-using Rat.UI.Resolution;
 using Rat.Wnd;
 
 namespace Marine.View

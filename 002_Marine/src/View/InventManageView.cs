@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 
 using Rat.Wnd;
-using Rat.Base;
 using Rat.Inp;
 
 using Marine.Gear;
-using Marine.Utility;
 
 namespace Marine.View
 {
@@ -119,13 +117,13 @@ namespace Marine.View
 			{
 				if (GPad.Instance().CheckTrigUp())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					YesNoDialog.CurrsorIdx = 0;
 				}
 
 				if (GPad.Instance().CheckTrigDown())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					YesNoDialog.CurrsorIdx = 1;
 				}
 
@@ -133,7 +131,7 @@ namespace Marine.View
 				// so the panels drop it.
 				if (MarineInput.CheckTrigEnter())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 					if (YesNoDialog.CurrsorIdx == 1)
 					{
 						inventoryRef.RemoveWeapon(Store.Core.CurrsorIdx);
@@ -148,7 +146,7 @@ namespace Marine.View
 
 				if (MarineInput.CheckTrigCancel())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
 					phase = InventManagePhase.SelectWeapon;
 					YesNoDialog.Hide();
 					return;
@@ -158,28 +156,28 @@ namespace Marine.View
 			{
 				if (GPad.Instance().CheckTrigUp())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					Store.Core.MoveCurrsorY(-1);
                     UpdateInfo();
 				}
 
 				if (GPad.Instance().CheckTrigDown())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					Store.Core.MoveCurrsorY(1);
                     UpdateInfo();
 				}
 
 				if (GPad.Instance().CheckTrigLeft())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					Store.Core.MoveCurrsorX(-1);
                     UpdateInfo();
 				}
 
 				if (GPad.Instance().CheckTrigRight())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CURSOR, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 					Store.Core.MoveCurrsorX(1);
                     UpdateInfo();
 				}
@@ -208,7 +206,7 @@ namespace Marine.View
 
 						if (equipped == false)
 						{
-							Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+							Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 							phase = InventManagePhase.ValidateDel;
 
 							YesNoDialog.SetWeaponName(inventoryRef.GetWeaponRef(Store.Core.CurrsorIdx).Name);
@@ -216,7 +214,7 @@ namespace Marine.View
 						}
 						else
 						{
-							Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.NGCANCEL, 0.7f);
+							Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.CancelID, 0.7f);
 						}
 					}
 				}
@@ -224,7 +222,7 @@ namespace Marine.View
 				if (GPad.Instance().CheckTrigTriangle())
 				{
 					//ソート
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.ACCEPT, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.ApplyID, 0.7f);
 					
 					// The sort runs with the current order and then advances it, cycling through
 					// 0, 1, 2.
@@ -242,7 +240,7 @@ namespace Marine.View
 
 				if ( MarineInput.CheckTrigCancel() )
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
 					GoMotion(false);
 					phase = InventManagePhase.Close;
 				}
@@ -250,7 +248,7 @@ namespace Marine.View
 				if (GPad.Instance().CheckTrigStart())
 				{
 					//メインメニュー終了
-					Rat.Snd.SoundEffecter.PlaySound((int)SoundDefs.CANCEL, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
 					GoMotion(false);
 					phase = InventManagePhase.Close;
 					return;

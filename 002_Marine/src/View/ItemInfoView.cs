@@ -5,7 +5,6 @@ using Sce.PlayStation.Core.Graphics;
 using Rat;
 using Rat.Wnd;
 using Marine;
-using Marine.Resource;
 using Marine.Gear;
 
 namespace Marine.View
@@ -159,15 +158,15 @@ namespace Marine.View
 	/// </summary>
 	public class ItemInfoView : DelayLinnerView
 	{
-		ItemIconView IconView = new ItemIconView(ItemIconView.IconModeType.DEFAULT, false, false);
+		ItemIconView IconView = new ItemIconView(0, false, false);
 		TextView TitleView = new TextView();
 		TextView DescView = new TextView();
-		RarityView Rarity = new RarityView(RarityView.ImageType.NUM7);
+		RarityView Rarity = new RarityView(7);
 		InventorySlotView Slot = new InventorySlotView();
 
 		AdditionalView Additional = new AdditionalView(AdditionalView.Mode.ItemInfo);
-		ItemNumberView WeightNum = new ItemNumberView(ItemNumberView.ImageType.WEIGHT, false, false);
-		ItemNumberView BulletNum = new ItemNumberView(ItemNumberView.ImageType.BULLET_INFO, false, false);
+		ItemNumberView WeightNum = new ItemNumberView(4, false, false);
+		ItemNumberView BulletNum = new ItemNumberView(3, false, false);
 		List<TextView> AdditionalDescs = new List<TextView>();
 		TextView CostLab = new TextView();
 

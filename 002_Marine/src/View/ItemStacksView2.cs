@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Marine.Gear;
-using Rat.Struct;
 using Rat;
 using Rat.Wnd;
 

@@ -10,8 +10,8 @@ namespace Marine.View
 	{
 		private int O2Val;
 
-		private ItemNumberView O2Weight = new ItemNumberView(recoed:5, is_inWnd:true, hide_value:false );
-		private ItemNumberView WeightLimit = new ItemNumberView(recoed:5, is_inWnd:true, hide_value:false );
+		private ItemNumberView O2Weight = new ItemNumberView(5, true, false );
+		private ItemNumberView WeightLimit = new ItemNumberView(5, true, false );
 
 		private int Phase;
 		private float CurrentTime;

@@ -50,6 +50,14 @@ namespace Marine.View
 
 		}
 
+		/// <summary>
+		/// Shows how far loading has come, as a percentage after the wait text.
+		/// </summary>
+		public void SetProgress(int amount, int all)
+		{
+			this.TexPleasewait.Text = "please wait " + (amount * 100 / all) + "%";
+		}
+
 		protected override void updateImpl(float subTime)
 		{
 			this.CurrentTime += subTime;

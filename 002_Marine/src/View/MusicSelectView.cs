@@ -146,7 +146,7 @@ namespace Marine.View
 				}
 				else if (buttonTrig || MarineInput.CheckTrigCancel())
 				{
-					Rat.Snd.SoundEffecter.PlaySound((int)CoreData.SE.Cancel, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.BackID, 0.7f);
 					if (this.Phase != PHASE.OUT)
 						this.CurrentTime = 0f;
 					this.Phase = PHASE.OUT;
@@ -275,7 +275,7 @@ namespace Marine.View
 				// The sound plays only when the change came from turning, not from the rotation on
 				// release.
 				if (this.MoveRad != 0f)
-					Rat.Snd.SoundEffecter.PlaySound((int)CoreData.SE.Option, 0.7f);
+					Rat.Snd.SoundEffecter.PlaySound((int)MarineSE.SelectID, 0.7f);
 			}
 
 			// Assumes CurrentFrontID was set by the ring loop above; it is -1 right after opening.

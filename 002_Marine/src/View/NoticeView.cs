@@ -49,8 +49,8 @@ namespace Marine.View
                 TextView t = new TextView();
                 t.ScaleX = 1.6f;
                 t.ScaleY = 1.6f;
-                t.AlignH = Rat.AlignH.U_RIGHT;
-                t.AlignV = Rat.AlignV.U_TOP;
+                t.AlignH = Rat.AlignH.Right;
+                t.AlignV = Rat.AlignV.Top;
                 t.Mount = this;
                 SubWindow.Add(t);
                 messages.Add(t);

@@ -59,7 +59,7 @@ namespace Marine.View
 			this.ScaleX = 1.0f;
 			this.ScaleY = 1.0f;
 			this.AlignH = Rat.AlignH.Center;
-			this.AlignV = Rat.AlignV.Middle;
+			this.AlignV = Rat.AlignV.Center;
 
 			for( int index = 0; index < limit; index ++ )
 			{

@@ -35,8 +35,8 @@ namespace Marine.View
             this.HasSprite = false;
             this.ScaleX = 1.0F;
             this.ScaleY = 1.0F;
-            this.AlignH = Rat.AlignH.CENTER;
-            this.AlignV = Rat.AlignV.BOTTOM;
+            this.AlignH = Rat.AlignH.Center;
+            this.AlignV = Rat.AlignV.Bottom;
 
         	
         	// 操作説明のヘルプ部品

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Rat;
 using Rat.Wnd;
-using Rat.Mtr;
 using Rat.Mot;
-using Rat.Sce;
 using Rat.Ble;
-using Rat.Sfx;
 using Marine;
 using Marine.Map;
 
@@ -89,8 +86,8 @@ namespace Marine.View
 			portrait = new PortraitView(mesh);
 			portrait.Mount = this;
 
-			linesText.AlignH = AlignH.LEFT;
-			linesText.AlignV = AlignV.TOP;
+			linesText.AlignH = AlignH.Left;
+			linesText.AlignV = AlignV.Top;
 			linesText.ScaleX = 1.8f;
 			linesText.ScaleY = 1.8f;
 			linesText.Mount = this;

@@ -9,10 +9,7 @@ using Rat;
 using Rat.Gra;
 using Rat.Sys;
 using Rat.Ble;
-using Rat.Mep;
-using Rat.Anm;
 using Rat.Wnd;
-using Rat.Debug;
 
 
 namespace Marine.View

@@ -1,0 +1,12 @@
+// Stand-in for the PlayStation Mobile runtime (Sce.PlayStation.Core.Input): one touch point.
+// The stand-in has no touch screen, so nothing fills it.
+
+namespace Sce.PlayStation.Core.Input
+{
+	public struct TouchData
+	{
+		public TouchStatus Status;
+		public float X;
+		public float Y;
+	}
+}
