@@ -10,7 +10,7 @@ case "$1" in
   test)
     docs=$(mktemp -d /tmp/marine-documents.XXXXXX)
     ln -sfn "$docs" /Documents
-    dotnet test tests/Marine.Tests/Marine.Tests.csproj
+    dotnet test tests/Marine.Tests/Marine.Tests.csproj "${@:2}"
     ;;
   game)
     docs=${MARINE_DOCUMENTS:-/var/tmp/marine/Documents}

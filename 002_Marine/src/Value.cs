@@ -38,7 +38,7 @@ namespace Marine
 	}
 
 	/// <summary>
-	/// Turning sense of the craft, from the slowest turn to the quickest.
+	/// Turning sense of the craft, from the quickest turn to the slowest.
 	/// </summary>
 	public enum RotateSense
 	{

@@ -96,6 +96,20 @@ namespace Marine.Tests
 		}
 
 		/// <summary>
+		/// From the title's New Game through the loading screen into the dive; a button is
+		/// pressed every frame, so the loading screen is left as soon as it allows.
+		/// </summary>
+		public void NewGame()
+		{
+			Press("Circle");
+			for (int i = 0; i < 2000 && Scene.GetType() != typeof(MarineMain); i++)
+			{
+				Press(i % 2 == 0 ? "Square" : "-");
+			}
+			Assert.IsType<MarineMain>(Scene);
+		}
+
+		/// <summary>
 		/// The innermost scene that runs now.
 		/// </summary>
 		public IScene Scene

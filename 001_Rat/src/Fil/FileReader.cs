@@ -17,8 +17,8 @@ namespace Rat.Fil
 
 		public FileReader(string fullPath, char[] newSeparators)
 		{
-			// エンコードはASCII
-			sr = new StreamReader(fullPath, Encoding.GetEncoding("us-ascii"));
+			// エンコードはUTF-8（ASCIIのファイルも同じに読める）
+			sr = new StreamReader(fullPath, Encoding.UTF8);
 			separators = newSeparators;
 
 			// The first token is read here, so Get returns it right after construction.

@@ -308,8 +308,8 @@ namespace Rat.Mdl
 			dst.Parts.Clear();
 
 			bool hasColor = false;
-			// Colors are filled for every vertex set except PUC.
-			if (vSet != VertexSet.PUC)
+			// Colors are filled for every vertex set except PU, the one without a colour stream.
+			if (vSet != VertexSet.PU)
 			{
 				hasColor = true;
 			}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using Marine;
+using Marine.Map;
+using Marine.Scene;
+using Rat.Gra;
+using Rat.Snd;
+using Xunit;
+
+namespace Marine.Tests
+{
+	public class NewGameTests
+	{
+		[Fact]
+		public void NewGameLoadsEverythingThenAButtonEntersTheDive()
+		{
+			Game game = new Game();
+			game.Press("Circle");
+			game.Frames(80);
+			Assert.IsType<LoadScene>(game.Scene);
+			Assert.Equal(LanguageID.English, Language.ID);
+
+			game.NewGame();
+			for (int id = 19; id <= 21; id++)
+			{
+				Assert.True(SoundEffecter.IsLoaded(id));
+			}
+			Assert.True(SoundEffecter.IsLoaded(1015));
+			Assert.True(CoreData.EventDefs.Loaded);
+			Assert.Equal(44, CoreData.ActorDefs.Count);
+			Assert.Equal(12, CoreData.Camps.Count);
+			List<string> meshes;
+			Renderer.Instance().GetMeshList(out meshes);
+			Assert.Contains("Plane", meshes);
+			// The tiles around the start are loaded and meshed before the dive begins.
+			Assert.NotNull(CoreData.MapDefs[MapDef.XToIndex(Config.CraftStartPosX), MapDef.YToIndex(Config.CraftStartPosY)]);
+			Assert.Equal(Config.CraftStartPosX, CoreData.PCraftRef.Pos.X);
+		}
+
+		[Fact]
+		public void TheLanguageChosenOnTheTitleIsLoaded()
+		{
+			Game game = new Game();
+			game.Press("Down");
+			game.Press("Circle");
+			game.Press("Up");
+			game.Press("Circle");
+			game.Frames(80);
+			Assert.Equal(LanguageID.Japanese, Language.ID);
+			Assert.StartsWith("セーブ", Language.Words["セーブした"]);
+		}
+
+		[Fact]
+		public void TheSpawnMapHoldsEveryKindOfPoint()
+		{
+			SpawnMap map = new SpawnMap();
+			map.LoadFromFile(Config.SpawnMapFileName);
+			List<SpawnArea> areas = map.Areas.SelectMany(row => row).ToList();
+			Assert.Equal(12, areas.Sum(area => area.CPoints.Count));
+			Assert.Equal(Enumerable.Range(0, Config.MaxArtifactCount), areas.SelectMany(area => area.APoints).Select(point => point.ID).OrderBy(id => id));
+			Assert.Equal(Enumerable.Range(1, MarineBGM.BGMMaxCount), areas.SelectMany(area => area.MPoints).Select(point => point.ID).OrderBy(id => id));
+			Assert.Equal(20, areas.Sum(area => area.SPoints.Count));
+			Assert.Equal(new[] { 1, 2, 3, 4 }, areas.SelectMany(area => area.WPoints).Where(point => point.IsUnique).Select(point => point.WeaponDefIndex).OrderBy(id => id));
+			Assert.Contains(areas, area => area.WPoints.Any(point => !point.IsUnique));
+			Assert.Contains(areas, area => area.CurrentPoints.Count > 0);
+			Assert.Equal(28, areas.SelectMany(area => area.EPoints).Select(point => point.EnemyDefIndex).Distinct().Count());
+		}
+	}
+}
