@@ -31,8 +31,15 @@ namespace Marine.Scene
 				new Vector3 (0.0f, 1.0f, 0.0f));
 		}
 
+		/// <summary>
+		/// One frame of the dive. While a menu is open the dive stands still; a camp, an event, a
+		/// game over or the epilogue, once started, runs as the sub-scene from the next frame.
+		/// </summary>
 		protected void updateDive (float subTime)
 		{
+			if (updateMenu (subTime)) {
+				return;
+			}
 			MusicPlayer.SetBGMVolume (MarineBGM.GetBGMVolume (CoreData.PlayingMusicID));
 
 			mainData.UpdateActorTime.SetBeginTime (gameData.Stopwatch.ElapsedMilliseconds);
@@ -47,6 +54,14 @@ namespace Marine.Scene
 			int read, all;
 			updateDefsInner (out read, out all);
 			mainData.UpdateDefsTime.SetEndTime (gameData.Stopwatch.ElapsedMilliseconds);
+
+			updateSpawn ();
+			updatePickups ();
+			updateDetection (subTime);
+			updateAchievements ();
+			updateCampEntry ();
+			updateEvents ();
+			updateFail ();
 		}
 
 		/// <summary>

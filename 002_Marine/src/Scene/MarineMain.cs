@@ -37,6 +37,9 @@ namespace Marine.Scene
 			CoreData.CraftRespawnX = craft.Pos.X;
 			CoreData.CraftRespawnY = craft.Pos.Y;
 			CoreData.Inventory.FillWithO2 ();
+			if (gameData.LoadRecord) {
+				loadRecord ();
+			}
 
 			mainData.NoticeView = new NoticeView ();
 			mainData.CraftView = new CraftStatusView (craft, CoreData.Inventory);
@@ -137,23 +140,6 @@ namespace Marine.Scene
 			gameData.MaxRectColl = Math.Max (gameData.MaxRectColl, mainData.CollSpriter.GetNaxRectCount ());
 			gameData.MaxRectShadow = Math.Max (gameData.MaxRectShadow, mainData.ShadowSpriter.GetNaxRectCount ());
 			gameData.MaxRectShadow2 = Math.Max (gameData.MaxRectShadow2, mainData.Shadow2Spriter.GetNaxRectCount ());
-		}
-
-		protected void beginSaveRecord ()
-		{
-		}
-
-		protected bool updateSaveRecord ()
-		{
-			return true;
-		}
-
-		protected void checkArtifactCount ()
-		{
-		}
-
-		protected void initializeMapShowSize ()
-		{
 		}
 	}
 }
