@@ -84,6 +84,7 @@ namespace Marine
         /// </summary>
         public int UpdateFound() {
             int num = 0;
+            bool seeded = this.maped;
             for (int indexX = this.minIndexX; indexX <= this.maxIndexX; indexX++) {
                 for (int indexY = this.minIndexY; indexY <= this.maxIndexY; indexY++) {
                     bool flag = false;
@@ -105,9 +106,16 @@ namespace Marine
                         this.maped = true;
                         num++;
                     }
-                    // Widening uses the whole cell, e.g. cell 3 with offset 0 spans 30 to 40. When
-                    // maped was still false the starting bounds are the -1 defaults.
+                    // Widening uses the whole cell, e.g. cell 3 with offset 0 spans 30 to 40. The
+                    // first cell mapped while maped was still false seeds the bounds.
                     if (flag) {
+                        if (!seeded) {
+                            this.mapedMinX = indexToPosMinX(indexX);
+                            this.mapedMaxX = indexToPosMaxX(indexX);
+                            this.mapedMinY = indexToPosMinY(indexY);
+                            this.mapedMaxY = indexToPosMaxY(indexY);
+                            seeded = true;
+                        }
                         this.mapedMinX = Math.Min(this.mapedMinX, indexToPosMinX(indexX));
                         this.mapedMaxX = Math.Max(this.mapedMaxX, indexToPosMaxX(indexX));
                         this.mapedMinY = Math.Min(this.mapedMinY, indexToPosMinY(indexY));

@@ -202,11 +202,12 @@ namespace Marine.Scene
 		}
 
 		/// <summary>
-		/// Takes what the light found into the map: found cells become mapped.
+		/// Takes what the light found into the map: found cells become mapped, and the mapped
+		/// cells count for the area achievements.
 		/// </summary>
 		protected void updateFoundArea ()
 		{
-			CoreData.FoundArea.UpdateFound ();
+			updateAreaAchievements (CoreData.FoundArea.UpdateFound ());
 		}
 
 		/// <summary>
