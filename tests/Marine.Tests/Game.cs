@@ -97,7 +97,8 @@ namespace Marine.Tests
 
 		/// <summary>
 		/// From the title's New Game through the loading screen into the dive; a button is
-		/// pressed every frame, so the loading screen is left as soon as it allows.
+		/// pressed every frame, so the loading screen is left as soon as it allows. The events
+		/// that start the dive are read through with Circle until a dive frame starts none.
 		/// </summary>
 		public void NewGame()
 		{
@@ -105,6 +106,20 @@ namespace Marine.Tests
 			for (int i = 0; i < 2000 && Scene.GetType() != typeof(MarineMain); i++)
 			{
 				Press(i % 2 == 0 ? "Square" : "-");
+			}
+			Assert.IsType<MarineMain>(Scene);
+			bool started = true;
+			for (int i = 0; i < 1000 && started; i++)
+			{
+				if (Scene is EventScene)
+				{
+					Press(i % 2 == 0 ? "Circle" : "-");
+				}
+				else
+				{
+					Frames(1);
+					started = Scene is EventScene;
+				}
 			}
 			Assert.IsType<MarineMain>(Scene);
 		}
