@@ -64,6 +64,7 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			game.NewGame();
+			game.Quiet();
 			PlayerCraft craft = CoreData.PCraftRef;
 			Inventory inventory = CoreData.Inventory;
 			inventory.SetWeapon(0, true, Origin.Generic, WeaponType.Burst, 0, 20, 40, 54, -1, null, null, false, false);
@@ -98,6 +99,7 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			game.NewGame();
+			game.Quiet();
 			Inventory inventory = CoreData.Inventory;
 			inventory.SetWeapon(0, true, Origin.Generic, WeaponType.Burst, 2, 40, 40, 250, -1, null, null, false, false);
 			inventory.SetWeapon(1, true, Origin.Generic, WeaponType.Mine, 2, 12, 12, 200, -1, null, null, false, false);

@@ -13,6 +13,7 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			game.NewGame();
+			game.Quiet();
 			game.TakeOutput();
 			return game;
 		}

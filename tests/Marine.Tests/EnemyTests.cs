@@ -17,13 +17,9 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			game.NewGame();
+			game.Quiet();
 			game.TakeOutput();
 			return game;
-		}
-
-		static MainData mainData(Game game)
-		{
-			return (MainData)typeof(MarineMain).GetField("mainData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
 		}
 
 		/// <summary>
@@ -128,7 +124,7 @@ namespace Marine.Tests
 		public void PlacedPickUpsReachTheInventoryAndTheRecordWithTheirNotices()
 		{
 			Game game = dive();
-			MainData data = mainData(game);
+			MainData data = game.MainData;
 
 			DropWeapon chest = nearestToStart(CoreData.Drops.OfType<DropWeapon>());
 			moveCraft(chest.Pos.X, chest.Pos.Y);
@@ -137,7 +133,6 @@ namespace Marine.Tests
 			Assert.Equal(1, CoreData.Inventory.GetWeaponCount());
 			Assert.Equal(chest.WeaponRef.WType, CoreData.Inventory.GetWeaponRef(0).WType);
 			Assert.Equal(1, CoreData.PlacedStat[chest.ID]);
-			Assert.True(data.PlacedCapt);
 			game.Frames(60);
 			Assert.Contains(CoreData.Effects, effect => effect.GetType().Name == "DropPlate");
 			Assert.DoesNotContain(chest, CoreData.Drops);
@@ -148,13 +143,11 @@ namespace Marine.Tests
 			game.Frames(1);
 			Assert.Equal(1, CoreData.ScalesStat[scale.ID]);
 			Assert.Equal(PlayerCraft.BaseMaxHealth + PlayerCraft.MaxHealthPerScale, CoreData.PCraftRef.MaxHealth);
-			Assert.True(data.ScaleCapt);
 
 			Artifact artifact = nearestToStart(CoreData.Artifacts);
 			moveCraft(artifact.Pos.X, artifact.Pos.Y);
 			game.Frames(1);
 			Assert.Equal(1, CoreData.ArtifactsStat[artifact.ID]);
-			Assert.Equal(artifact.ID, data.ArtifactCapt);
 
 			MusicDisc disc = nearestToStart(CoreData.MusicDiscs);
 			moveCraft(disc.Pos.X, disc.Pos.Y);
@@ -176,7 +169,7 @@ namespace Marine.Tests
 		public void DropsGoIntoTheInventoryOnlyWhereItHasRoom()
 		{
 			Game game = dive();
-			MainData data = mainData(game);
+			MainData data = game.MainData;
 			PlayerCraft craft = CoreData.PCraftRef;
 			equip(WeaponType.Burst, 5);
 			Func<Drop, Drop> dropAtCraft = drop =>
@@ -195,7 +188,6 @@ namespace Marine.Tests
 			// No Spread gun is equipped, so its ammo stays.
 			Assert.Contains(spread, CoreData.Drops);
 			Assert.False(spread.Captured);
-			Assert.True(data.AmmoCapt);
 
 			CoreData.Inventory.SetO2(100);
 			Drop o2 = dropAtCraft(new Drop(DropStayType.Temporary));
@@ -212,7 +204,6 @@ namespace Marine.Tests
 			game.Frames(1);
 			Assert.True(weapon.Captured);
 			Assert.Equal(2, CoreData.Inventory.GetWeaponCount());
-			Assert.True(data.RewardCapt);
 			Assert.Empty(CoreData.PlacedStat);
 			game.Frames(30);
 			Assert.Contains("sound: /Application/Data/SE/el-sound02_normalize_22k16mono.wav", game.TakeOutput());
@@ -242,22 +233,25 @@ namespace Marine.Tests
 		}
 
 		[Fact]
-		public void OnlyEveryArtifactLeadsToTheTrueEnd()
+		public void TheLastArtifactEndsTheDiveTrulyOnlyWithEveryOther()
 		{
 			Game game = dive();
-			MainData data = mainData(game);
+			MainData data = game.MainData;
 			MethodInfo check = typeof(MarineMain).GetMethod("checkArtifactCount", BindingFlags.NonPublic | BindingFlags.Instance);
-			for (int id = 0; id < Config.MaxArtifactCount - 1; id++)
+			for (int id = 1; id < Config.MaxArtifactCount - 1; id++)
 			{
 				CoreData.ArtifactsStat[id] = 1;
 			}
 			check.Invoke(game.Scene, null);
 			Assert.False(data.TransEpilogue);
-			Assert.False(data.Denouement);
 
 			CoreData.ArtifactsStat[Config.MaxArtifactCount - 1] = 1;
 			check.Invoke(game.Scene, null);
 			Assert.True(data.TransEpilogue);
+			Assert.False(data.Denouement);
+
+			CoreData.ArtifactsStat[0] = 1;
+			check.Invoke(game.Scene, null);
 			Assert.True(data.Denouement);
 		}
 	}

@@ -11,11 +11,6 @@ namespace Marine.Tests
 {
 	public class EventTests
 	{
-		static MainData mainData(Game game)
-		{
-			return (MainData)typeof(MarineMain).GetField("mainData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
-		}
-
 		/// <summary>
 		/// From the loading screen into the dive, before its first frame.
 		/// </summary>
@@ -35,7 +30,7 @@ namespace Marine.Tests
 		{
 			game.NewGame();
 			game.TakeOutput();
-			return mainData(game);
+			return game.MainData;
 		}
 
 		/// <summary>
@@ -57,15 +52,6 @@ namespace Marine.Tests
 			Assert.IsType<MarineMain>(game.Scene);
 		}
 
-		/// <summary>
-		/// Until the record is merged, beginSaveRecord leaves CoreData.Saving false; a save that
-		/// has begun is marked here so that the scene waiting for it goes on.
-		/// </summary>
-		static void saveBegun()
-		{
-			CoreData.Saving = true;
-		}
-
 		[Fact]
 		public void ANewGameStartsTheOpeningAndEnterAdvancesIt()
 		{
@@ -74,12 +60,15 @@ namespace Marine.Tests
 			toDive(game);
 			game.Frames(60);
 			Assert.IsType<EventScene>(game.Scene);
-			MainData main = mainData(game);
+			MainData main = game.MainData;
 			Assert.Equal(EventDef.EventOpening, main.EventPath);
 			Assert.Contains("sound: /Application/Data/SE/el-sound02_normalize_22k16mono.wav", game.TakeOutput());
 
 			finishEvent(game);
-			// The start is in the cave.
+			// The start camp is near, and the start is in the cave.
+			game.Frames(1);
+			Assert.Equal(EventDef.EventCampInst, main.EventPath);
+			finishEvent(game);
 			game.Frames(1);
 			Assert.Equal(EventDef.EventCave0, main.EventPath);
 		}
@@ -113,8 +102,8 @@ namespace Marine.Tests
 			MainData main = dive(game);
 			var areas = new[] {
 				new { X = 3500.0f, Y = -1500.0f, Event = EventDef.EventCave1 },
-				new { X = 500.0f, Y = -2500.0f, Event = EventDef.EventEntrance },
-				new { X = 1500.0f, Y = -3500.0f, Event = EventDef.EventRuins2 },
+				new { X = 500.0f, Y = -2150.0f, Event = EventDef.EventEntrance },
+				new { X = 1300.0f, Y = -3300.0f, Event = EventDef.EventRuins2 },
 				new { X = 5500.0f, Y = -5500.0f, Event = EventDef.EventCity3 },
 			};
 			foreach (var area in areas)
@@ -145,17 +134,20 @@ namespace Marine.Tests
 			// Start skips the fade once the game over view is up.
 			game.Frames(40);
 			game.Press("Start");
-			saveBegun();
 			for (int i = 0; i < 300 && !(game.Scene is LoadScene); i++)
 			{
 				game.Frames(1);
 			}
-			CoreData.Saving = false;
 			Assert.IsType<LoadScene>(game.Scene);
 			toDive(game);
+			// The new dive is the record's: the death and its place are kept, and the craft is
+			// back at the respawn point.
 			Assert.NotSame(craft, CoreData.PCraftRef);
+			Assert.Equal(deaths + 1, CoreData.DeathCount);
+			Assert.Equal(craft.Pos.X, CoreData.LastKilledX);
+			Assert.Equal(CoreData.CraftRespawnX, CoreData.PCraftRef.Pos.X);
 			game.Frames(1);
-			Assert.Equal(EventDef.EventDeathInst, mainData(game).EventPath);
+			Assert.Equal(EventDef.EventDeathInst, game.MainData.EventPath);
 		}
 
 		[Fact]
@@ -175,8 +167,13 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			MainData main = dive(game);
-			main.TransEpilogue = true;
-			main.Denouement = denouement;
+			// The last artifact is taken, with every other one for the true end.
+			CoreData.ArtifactsStat[Config.MaxArtifactCount - 1] = 1;
+			for (int id = 0; denouement && id < Config.MaxArtifactCount - 1; id++)
+			{
+				CoreData.ArtifactsStat[id] = 1;
+			}
+			main.ArtifactCapt = Config.MaxArtifactCount - 1;
 			game.Frames(1);
 			Assert.Equal(EventDef.EventClimax, main.EventPath);
 			game.Frames(1);
@@ -198,14 +195,10 @@ namespace Marine.Tests
 			{
 				game.Press(i % 2 == 0 ? "Circle" : "-");
 			}
-			// The scene sees the view finished on the next frame and begins the save.
-			game.Frames(1);
-			saveBegun();
 			for (int i = 0; i < 10 && !(game.Scene is TitleScene); i++)
 			{
 				game.Frames(1);
 			}
-			CoreData.Saving = false;
 			Assert.IsType<TitleScene>(game.Scene);
 		}
 	}

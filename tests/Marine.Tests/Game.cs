@@ -113,7 +113,7 @@ namespace Marine.Tests
 			{
 				if (Scene is EventScene)
 				{
-					Press(i % 2 == 0 ? "Circle" : "-");
+					Press(i % 2 == 0 ? (MarineInput.CircleIsEnter ? "Circle" : "Cross") : "-");
 				}
 				else
 				{
@@ -122,6 +122,28 @@ namespace Marine.Tests
 				}
 			}
 			Assert.IsType<MarineMain>(Scene);
+		}
+
+		/// <summary>
+		/// The dive's data, while the dive or one of its sub-scenes runs.
+		/// </summary>
+		public MainData MainData
+		{
+			get { return (MainData)typeof(MarineMain).GetField("mainData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scene); }
+		}
+
+		/// <summary>
+		/// Marks every event as seen, so that none starts while a test looks at something else.
+		/// </summary>
+		public void Quiet()
+		{
+			foreach (FieldInfo field in typeof(EventDef).GetFields())
+			{
+				if (field.IsLiteral)
+				{
+					MainData.EventFlags[(string)field.GetValue(null)] = 1;
+				}
+			}
 		}
 
 		/// <summary>

@@ -22,6 +22,7 @@ namespace Marine.Tests
 		{
 			Game game = new Game();
 			game.NewGame();
+			game.Quiet();
 			// NewGame's last frame may hold Square.
 			game.Frames(1);
 			game.TakeOutput();
@@ -31,11 +32,6 @@ namespace Marine.Tests
 		static List<WindowBase> views(Game game)
 		{
 			return (List<WindowBase>)typeof(MarineGame).GetField("viewList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
-		}
-
-		static MainData mainData(Game game)
-		{
-			return (MainData)typeof(MarineMain).GetField("mainData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
 		}
 
 		static void call(Game game, string method)
@@ -138,7 +134,7 @@ namespace Marine.Tests
 		public void SelectHeldShowsTheMapOfTheExploredRangeAndItsReleaseResumesTheDive()
 		{
 			Game game = dive();
-			MainData data = mainData(game);
+			MainData data = game.MainData;
 			CoreData.FoundArea = new FoundArea();
 			CoreData.FoundArea.SetFound(2305.0f, -1595.0f, FoundArea.Found);
 			CoreData.FoundArea.SetFound(2395.0f, -1505.0f, FoundArea.Found);
@@ -194,7 +190,7 @@ namespace Marine.Tests
 		public void SquareOffersTheDiscsFoundAndTheChosenTrackPlays()
 		{
 			Game game = dive();
-			MainData data = mainData(game);
+			MainData data = game.MainData;
 			CoreData.MusicStat[1] = 1;
 			game.Press("Square");
 			Assert.True(data.SelectingBGM);
@@ -226,6 +222,8 @@ namespace Marine.Tests
 		[Fact]
 		public void EachAchievementUnlocksOnceAtItsThresholdWithItsNotice()
 		{
+			// Kept across dives by design; an earlier test may have set one.
+			CoreData.Named0Slayed = CoreData.Named1Slayed = CoreData.Named2Slayed = false;
 			Game game = dive();
 			Dictionary<int, Achievement> list = CoreData.Achievements.List;
 			PlayerCraft craft = CoreData.PCraftRef;

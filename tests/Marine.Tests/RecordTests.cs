@@ -13,11 +13,6 @@ namespace Marine.Tests
 {
 	public class RecordTests
 	{
-		static MainData mainData(Game game)
-		{
-			return (MainData)typeof(MarineMain).GetField("mainData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
-		}
-
 		/// <summary>
 		/// A fresh program that finds this record in /Documents, at its title.
 		/// </summary>
@@ -68,7 +63,7 @@ namespace Marine.Tests
 			text.AppendLine(string.Join(" ", CoreData.CraftRespawnX, CoreData.CraftRespawnY, CoreData.LastCampID,
 				CoreData.LastKilledValid, CoreData.LastKilledX, CoreData.LastKilledY, CoreData.DeathCount,
 				CoreData.Named0Slayed, CoreData.Named1Slayed, CoreData.Named2Slayed, CoreData.CraftRotateSense, CoreData.PlayingMusicID));
-			text.AppendLine(string.Join(",", mainData(game).EventFlags));
+			text.AppendLine(string.Join(",", game.MainData.EventFlags));
 			return text.ToString();
 		}
 
@@ -107,7 +102,8 @@ namespace Marine.Tests
 			CoreData.Named1Slayed = true;
 			CoreData.CraftRotateSense = 2;
 			CoreData.PlayingMusicID = 3;
-			mainData(game).EventFlags[EventDef.FlagScaleInst] = 1;
+			game.MainData.EventFlags[EventDef.FlagScaleInst] = 1;
+			game.MainData.EventFlags[EventDef.FlagDeathInst] = 1;
 
 			CampTests.EnterStartCamp(game);
 			// Cancel is Circle now.
@@ -135,7 +131,7 @@ namespace Marine.Tests
 			// The dive resumes at the camp without entering it again.
 			next.Frames(10);
 			Assert.IsType<MarineMain>(next.Scene);
-			Assert.Equal(CoreData.PCraftRef.Pos.X, mainData(next).MainCamera.GetLookAt().X, 1);
+			Assert.Equal(CoreData.PCraftRef.Pos.X, next.MainData.MainCamera.GetLookAt().X, 1);
 		}
 
 		[Fact]

@@ -237,8 +237,8 @@ namespace Marine.Scene
 		}
 
 		/// <summary>
-		/// Run at the end of every event: with every artifact taken the dive goes to the true
-		/// end's epilogue. Denouement tells whether the artifacts are all taken.
+		/// Run at the end of every event: the last artifact, the deepest, ends the dive, and
+		/// Denouement tells whether every artifact is taken, the true end, or not, the normal end.
 		/// </summary>
 		protected void checkArtifactCount ()
 		{
@@ -249,7 +249,7 @@ namespace Marine.Scene
 				}
 			}
 			mainData.Denouement = count >= Config.MaxArtifactCount;
-			if (mainData.Denouement) {
+			if (CoreData.ArtifactsStat.ContainsKey (Config.MaxArtifactCount - 1)) {
 				mainData.TransEpilogue = true;
 			}
 		}

@@ -58,6 +58,10 @@ namespace Marine.Scene
 			// No script is written for these.
 			mainData.RewardCapt = false;
 			mainData.CorpseCapt = false;
+			// The climax comes with the last artifact; the event's end counts the artifacts.
+			if (mainData.ArtifactCapt == Config.MaxArtifactCount - 1 && startEventOnce (EventDef.FlagClimax, EventDef.EventClimax)) {
+				return;
+			}
 
 			if (startAreaEvent ()) {
 				return;
