@@ -16,7 +16,8 @@ case "$1" in
     docs=${MARINE_DOCUMENTS:-/var/tmp/marine/Documents}
     mkdir -p "$docs"
     ln -sfn "$docs" /Documents
-    dotnet build 002_Marine/Marine.csproj -v q -nologo >&2
+    # The build says nothing unless it fails.
+    build=$(dotnet build 002_Marine/Marine.csproj -v q -nologo) || { echo "$build" >&2; exit 1; }
     exec dotnet 002_Marine/bin/Debug/net10.0/Marine.dll
     ;;
   *)

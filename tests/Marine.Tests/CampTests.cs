@@ -62,9 +62,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TheStartCampRefillsHealsAndSavesThenSendsTheCraftOn()
 		{
-			Game game = new Game();
-			game.NewGame();
-			game.Quiet();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			Inventory inventory = CoreData.Inventory;
 			inventory.SetWeapon(0, true, Origin.Generic, WeaponType.Burst, 0, 20, 40, 54, -1, null, null, false, false);
@@ -97,9 +95,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TheAssemblyScreenEquipsUnequipsAndKeepsAnOverloadFromLeaving()
 		{
-			Game game = new Game();
-			game.NewGame();
-			game.Quiet();
+			Game game = Game.QuietDive();
 			Inventory inventory = CoreData.Inventory;
 			inventory.SetWeapon(0, true, Origin.Generic, WeaponType.Burst, 2, 40, 40, 250, -1, null, null, false, false);
 			inventory.SetWeapon(1, true, Origin.Generic, WeaponType.Mine, 2, 12, 12, 200, -1, null, null, false, false);

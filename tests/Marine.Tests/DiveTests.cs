@@ -9,29 +9,10 @@ namespace Marine.Tests
 {
 	public class DiveTests
 	{
-		static Game dive()
-		{
-			Game game = new Game();
-			game.NewGame();
-			game.Quiet();
-			game.TakeOutput();
-			return game;
-		}
-
-		/// <summary>
-		/// Puts a weapon of the type into slot 0 and equips it, its clip full.
-		/// </summary>
-		static void equip(WeaponType type, int ammo)
-		{
-			CoreData.Inventory.SetWeapon(0, true, Origin.Generic, type, 0, ammo, 20, 50, 0,
-				new[] { Modifier.None, Modifier.None }, new[] { 0, 0 }, false, false);
-			CoreData.Inventory.EquipWeapon(0, 0);
-		}
-
 		[Fact]
 		public void TheLeftStickMovesTheCraftCrossSlowsItAndAWallStopsIt()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			float startX = craft.Pos.X;
 			game.Pad("- 30 LX=1");
@@ -55,7 +36,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TheRightStickTurnsTheCraftAtTheChosenSense()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			float[] turned = new float[2];
 			int[] senses = { (int)RotateSense.Hard, (int)RotateSense.Light };
@@ -76,7 +57,7 @@ namespace Marine.Tests
 		[Fact]
 		public void LBoostsTheCraftForFiveOxygen()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			int o2 = CoreData.Inventory.GetO2();
 			game.Press("L");
 			game.Frames(30);
@@ -91,7 +72,7 @@ namespace Marine.Tests
 		[Fact]
 		public void CircleSwitchesTheLightThatFindsTheWayAhead()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			game.Frames(2);
 			Assert.Equal(Config.LightRayCount, CoreData.LitSpots.Count);
@@ -106,7 +87,7 @@ namespace Marine.Tests
 		[Fact]
 		public void REachWeaponKindFiresItsShellAndAnEmptyClipClicks()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			var kinds = new[] {
 				Tuple.Create(WeaponType.Burst, typeof(ShellBurst)),
 				Tuple.Create(WeaponType.Spread, typeof(ShellSpread)),
@@ -118,14 +99,14 @@ namespace Marine.Tests
 			{
 				game.Frames(70);
 				CoreData.Shells.Clear();
-				equip(kind.Item1, 10);
+				Game.Equip(kind.Item1, 10);
 				game.Press("R");
 				Assert.Contains(CoreData.Shells, shell => shell.GetType() == kind.Item2);
 				Assert.Equal(9, CoreData.Inventory.GetAmmoCount(0));
 			}
 
 			game.Frames(70);
-			equip(WeaponType.Burst, 0);
+			Game.Equip(WeaponType.Burst, 0);
 			game.TakeOutput();
 			game.Press("R");
 			Assert.Contains("sound: /Application/Data/SE/belviria_cancel_22k16mono.wav", game.TakeOutput());
@@ -134,7 +115,7 @@ namespace Marine.Tests
 		[Fact]
 		public void OxygenFallsWithTimeAndWarnsWhenLow()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			int o2 = CoreData.Inventory.GetO2();
 			game.Frames(60);
 			Assert.InRange(o2 - CoreData.Inventory.GetO2(), 3, 5);
@@ -147,7 +128,7 @@ namespace Marine.Tests
 		[Fact]
 		public void AHitCostsHealthThenTheCraftIsBrieflyInvincible()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			int health = craft.Health;
 			craft.HitAttack(50, null, craft.Pos.X + 5.0f, craft.Pos.Y, 0.0f, 0.0f);
@@ -166,7 +147,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TilesAroundTheCraftStreamInAndFarOnesAreReleased()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			Assert.NotNull(CoreData.MapDefs[8, 7]);
 			Assert.Null(CoreData.MapDefs[11, 4]);
 			CoreData.PCraftRef.Pos.X = 2900.0f;

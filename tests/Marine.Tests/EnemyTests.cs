@@ -13,26 +13,6 @@ namespace Marine.Tests
 {
 	public class EnemyTests
 	{
-		static Game dive()
-		{
-			Game game = new Game();
-			game.NewGame();
-			game.Quiet();
-			game.TakeOutput();
-			return game;
-		}
-
-		/// <summary>
-		/// Puts a weapon of the type into slot 0 and equips it, with room in the load for its ammo.
-		/// </summary>
-		static void equip(WeaponType type, int ammo)
-		{
-			CoreData.Inventory.SetWeapon(0, true, Origin.Generic, type, 0, ammo, 20, 50, 0,
-				new[] { Modifier.None, Modifier.None }, new[] { 0, 0 }, false, false);
-			CoreData.Inventory.EquipWeapon(0, 0);
-			CoreData.Inventory.SetO2(200);
-		}
-
 		static void moveCraft(float x, float y)
 		{
 			CoreData.PCraftRef.Pos.X = x;
@@ -52,7 +32,7 @@ namespace Marine.Tests
 		[Fact]
 		public void AnEnemySpawnsOnceNearItsPointIsLitAndDiesToTheCraftsShellsLeavingItsDrops()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			SpawnPoint point = enemyPoints().Single(p => p.EnemyDefIndex == 1);
 			moveCraft(point.PosX - Config.ActiveWorldHalfWidth - 10.0f, point.PosY);
@@ -73,7 +53,7 @@ namespace Marine.Tests
 			{
 				reward.DropRatio = 1.0f;
 			}
-			equip(WeaponType.Burst, 20);
+			Game.Equip(WeaponType.Burst, 20);
 			game.TakeOutput();
 			// Looked at the frame it dies, before the craft can pick up what it leaves.
 			for (int i = 0; i < 160 && CoreData.Chars.Contains(curvy); i++)
@@ -105,7 +85,7 @@ namespace Marine.Tests
 		[Fact]
 		public void EveryEnemyPointOfTheShippedMapPlacesItsOwnKind()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			HashSet<Type> kinds = new HashSet<Type>();
 			foreach (SpawnPoint point in enemyPoints())
 			{
@@ -123,7 +103,7 @@ namespace Marine.Tests
 		[Fact]
 		public void PlacedPickUpsReachTheInventoryAndTheRecordWithTheirNotices()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			MainData data = game.MainData;
 
 			DropWeapon chest = nearestToStart(CoreData.Drops.OfType<DropWeapon>());
@@ -168,10 +148,10 @@ namespace Marine.Tests
 		[Fact]
 		public void DropsGoIntoTheInventoryOnlyWhereItHasRoom()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			MainData data = game.MainData;
 			PlayerCraft craft = CoreData.PCraftRef;
-			equip(WeaponType.Burst, 5);
+			Game.Equip(WeaponType.Burst, 5);
 			Func<Drop, Drop> dropAtCraft = drop =>
 			{
 				drop.Pos.X = craft.Pos.X;
@@ -212,7 +192,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TheRadarBeepsFasterAsAnArtifactComesCloserAndStopsWhenItIsTaken()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			Artifact artifact = CoreData.Artifacts.Single(a => a.ID == 0);
 			moveCraft(artifact.Pos.X + 450.0f, artifact.Pos.Y);
 			game.Frames(120);
@@ -235,7 +215,7 @@ namespace Marine.Tests
 		[Fact]
 		public void TheLastArtifactEndsTheDiveTrulyOnlyWithEveryOther()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			MainData data = game.MainData;
 			MethodInfo check = typeof(MarineMain).GetMethod("checkArtifactCount", BindingFlags.NonPublic | BindingFlags.Instance);
 			for (int id = 1; id < Config.MaxArtifactCount - 1; id++)

@@ -151,13 +151,24 @@ namespace Marine.Tests
 		}
 
 		[Fact]
-		public void OxygenAtZeroEndsTheDiveToo()
+		public void OxygenAtZeroEndsTheDiveTooAndTheNextStartsWithOxygen()
 		{
 			Game game = new Game();
 			dive(game);
 			CoreData.Inventory.SetO2(0);
 			game.Frames(1);
 			Assert.IsType<FailScene>(game.Scene);
+
+			game.Frames(40);
+			game.Press("Start");
+			for (int i = 0; i < 300 && !(game.Scene is LoadScene); i++)
+			{
+				game.Frames(1);
+			}
+			toDive(game);
+			game.Frames(1);
+			Assert.Equal(400, CoreData.Inventory.GetO2());
+			Assert.IsNotType<FailScene>(game.Scene);
 		}
 
 		[Theory]

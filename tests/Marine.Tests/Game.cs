@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Marine;
+using Marine.Gear;
 using Marine.Scene;
 using Rat.Gra;
 using Rat.Inp;
@@ -122,6 +123,32 @@ namespace Marine.Tests
 				}
 			}
 			Assert.IsType<MarineMain>(Scene);
+		}
+
+		/// <summary>
+		/// A new game's dive with every event marked seen, its output so far taken.
+		/// </summary>
+		public static Game QuietDive()
+		{
+			Game game = new Game();
+			game.NewGame();
+			game.Quiet();
+			// NewGame's last frame may hold a button.
+			game.Frames(1);
+			game.TakeOutput();
+			return game;
+		}
+
+		/// <summary>
+		/// Puts a weapon of the type into slot 0 and equips it, its clip full, with room in the
+		/// load for its ammo.
+		/// </summary>
+		public static void Equip(WeaponType type, int ammo)
+		{
+			CoreData.Inventory.SetWeapon(0, true, Origin.Generic, type, 0, ammo, 20, 50, 0,
+				new[] { Modifier.None, Modifier.None }, new[] { 0, 0 }, false, false);
+			CoreData.Inventory.EquipWeapon(0, 0);
+			CoreData.Inventory.SetO2(200);
 		}
 
 		/// <summary>

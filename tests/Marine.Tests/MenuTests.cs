@@ -18,17 +18,6 @@ namespace Marine.Tests
 		const string Back = "sound: /Application/Data/SE/belviria_back.wav";
 		const string Jingle = "sound: /Application/Data/SE/jingle_logo_001_22k16mono.wav";
 
-		static Game dive()
-		{
-			Game game = new Game();
-			game.NewGame();
-			game.Quiet();
-			// NewGame's last frame may hold Square.
-			game.Frames(1);
-			game.TakeOutput();
-			return game;
-		}
-
 		static List<WindowBase> views(Game game)
 		{
 			return (List<WindowBase>)typeof(MarineGame).GetField("viewList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Scene);
@@ -70,7 +59,7 @@ namespace Marine.Tests
 		[Fact]
 		public void StartOpensTheMenuWhoseEntriesOpenTheirScreensAndLeavingItResumesTheDive()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			PlayerCraft craft = CoreData.PCraftRef;
 			weapon(5, Origin.Generic, 0);
 			game.Press("Start");
@@ -133,7 +122,7 @@ namespace Marine.Tests
 		[Fact]
 		public void SelectHeldShowsTheMapOfTheExploredRangeAndItsReleaseResumesTheDive()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			MainData data = game.MainData;
 			CoreData.FoundArea = new FoundArea();
 			CoreData.FoundArea.SetFound(2305.0f, -1595.0f, FoundArea.Found);
@@ -173,7 +162,7 @@ namespace Marine.Tests
 		[Fact]
 		public void DownAndUpSwitchTheSelectedWeaponSlot()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			weapon(0, Origin.Generic, 0);
 			weapon(1, Origin.Generic, 0);
 			CoreData.Inventory.EquipWeapon(0, 0);
@@ -189,7 +178,7 @@ namespace Marine.Tests
 		[Fact]
 		public void SquareOffersTheDiscsFoundAndTheChosenTrackPlays()
 		{
-			Game game = dive();
+			Game game = Game.QuietDive();
 			MainData data = game.MainData;
 			CoreData.MusicStat[1] = 1;
 			game.Press("Square");
@@ -224,7 +213,7 @@ namespace Marine.Tests
 		{
 			// Kept across dives by design; an earlier test may have set one.
 			CoreData.Named0Slayed = CoreData.Named1Slayed = CoreData.Named2Slayed = false;
-			Game game = dive();
+			Game game = Game.QuietDive();
 			Dictionary<int, Achievement> list = CoreData.Achievements.List;
 			PlayerCraft craft = CoreData.PCraftRef;
 			record(CoreData.CampsStat, Achievements.CampCount0 - 1);

@@ -245,7 +245,8 @@ namespace Marine.Scene
 			}
 
 			// The craft comes back at the respawn point, its max health raised by the scales found
-			// as a camp raises it, and fully healed.
+			// as a camp raises it, fully healed and its oxygen filled (a record written at a game
+			// over holds the oxygen that ran out).
 			PlayerCraft craft = CoreData.PCraftRef;
 			craft.Pos.X = CoreData.CraftRespawnX;
 			craft.Pos.Y = CoreData.CraftRespawnY;
@@ -257,6 +258,7 @@ namespace Marine.Scene
 			}
 			craft.UpdateMaxHealth (upCnt);
 			craft.Health = craft.MaxHealth;
+			inventory.FillWithO2 ();
 		}
 
 		private static void appendStat (StringBuilder buff, string tag, Dictionary<int, int> stat)
