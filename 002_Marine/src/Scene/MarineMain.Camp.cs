@@ -1,9 +1,5 @@
-using System;
-using System.Collections.Generic;
 using Rat;
-using Rat.Snd;
 using Marine.Actor;
-using Marine.View;
 
 namespace Marine.Scene
 {
