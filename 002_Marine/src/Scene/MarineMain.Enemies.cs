@@ -112,13 +112,7 @@ namespace Marine.Scene
 				} else if (craft.CheckColl (scale.Pos.X, scale.Pos.Y, scale.Pos.Z, Drop.CollToOtherDrop)) {
 					CoreData.ScalesStat [scale.ID] = 1;
 					scale.RemoveMe = true;
-					int scaleCount = 0;
-					foreach (int value in CoreData.ScalesStat.Values) {
-						if (value > 0) {
-							scaleCount++;
-						}
-					}
-					craft.UpdateMaxHealth (scaleCount);
+					craft.UpdateMaxHealth (countRecorded (CoreData.ScalesStat));
 					mainData.ScaleCapt = true;
 					mainData.NoticeView.AddMessageWithSound (Language.Words ["スケール入手"], MarineSE.NoticeBID);
 				}
@@ -242,13 +236,7 @@ namespace Marine.Scene
 		/// </summary>
 		protected void checkArtifactCount ()
 		{
-			int count = 0;
-			foreach (int value in CoreData.ArtifactsStat.Values) {
-				if (value > 0) {
-					count++;
-				}
-			}
-			mainData.Denouement = count >= Config.MaxArtifactCount;
+			mainData.Denouement = countRecorded (CoreData.ArtifactsStat) >= Config.MaxArtifactCount;
 			if (CoreData.ArtifactsStat.ContainsKey (Config.MaxArtifactCount - 1)) {
 				mainData.TransEpilogue = true;
 			}

@@ -272,7 +272,10 @@ namespace Marine.Scene
 			unlockAchievement (Achievements.IDArea2, mapped >= Achievements.AreaCoverage2);
 		}
 
-		private static int countRecorded (Dictionary<int, int> stat)
+		/// <summary>
+		/// How many entries of a record table are set.
+		/// </summary>
+		protected static int countRecorded (Dictionary<int, int> stat)
 		{
 			int count = 0;
 			foreach (int value in stat.Values) {

@@ -250,13 +250,7 @@ namespace Marine.Scene
 			PlayerCraft craft = CoreData.PCraftRef;
 			craft.Pos.X = CoreData.CraftRespawnX;
 			craft.Pos.Y = CoreData.CraftRespawnY;
-			int upCnt = 0;
-			foreach (int key in CoreData.ScalesStat.Keys) {
-				if (CoreData.ScalesStat [key] > 0) {
-					upCnt++;
-				}
-			}
-			craft.UpdateMaxHealth (upCnt);
+			craft.UpdateMaxHealth (countRecorded (CoreData.ScalesStat));
 			craft.Health = craft.MaxHealth;
 			inventory.FillWithO2 ();
 		}
