@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Marine;
 using Marine.Actor;
+using Marine.Map;
 using Marine.Scene;
 using Marine.View;
 using Xunit;
@@ -93,6 +94,31 @@ namespace Marine.Tests
 			game.Frames(2);
 			Assert.IsType<MarineMain>(game.Scene);
 			Assert.False(main.AmmoCapt);
+		}
+
+		[Fact]
+		public void TheFirstQuietLitStartsItsHintOnce()
+		{
+			Game game = Game.QuietDive();
+			MainData main = game.MainData;
+			main.EventFlags.Remove(EventDef.FlagSneakingInst);
+			SpawnPoint point = CoreData.SpawnDef.Areas.SelectMany(row => row).SelectMany(area => area.EPoints).First(p => p.EnemyDefIndex == 2);
+			// The Quiet wakes once the camera has followed the craft to it.
+			for (int i = 0; i < 100 && !CoreData.BiologistStat.ContainsKey(2); i++)
+			{
+				CoreData.PCraftRef.Pos.X = point.PosX - 40.0f;
+				CoreData.PCraftRef.Pos.Y = point.PosY;
+				CoreData.PCraftRef.FaceTo(1.0f, 0.0f);
+				game.Frames(1);
+			}
+			Assert.Equal(1, CoreData.BiologistStat[2]);
+			Assert.Equal(EventDef.EventSneakingInst, main.EventPath);
+			finishEvent(game);
+
+			// Lit again, it starts nothing.
+			game.Frames(2);
+			Assert.IsType<MarineMain>(game.Scene);
+			Assert.False(main.E2Found);
 		}
 
 		[Fact]

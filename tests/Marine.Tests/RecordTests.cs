@@ -149,6 +149,8 @@ namespace Marine.Tests
 			Assert.Equal(Config.CraftStartPosX, CoreData.PCraftRef.Pos.X);
 			Assert.Equal(400, CoreData.Inventory.GetO2());
 			Assert.Empty(CoreData.CampsStat);
+			// The start is New Game's, its opening included.
+			Assert.True(game.MainData.EventFlags.ContainsKey(EventDef.FlagOpening));
 		}
 	}
 }

@@ -180,6 +180,10 @@ namespace Marine.Scene
 			}
 
 			float halfFanRad = Config.LightRayAngleDeg * Config.LightRayCount * 0.5f * RatMath.Pi / 180.0f;
+			// The first sight of a Quiet (id 2), a Spikey (3) or a ZigZag (4) signals its hint.
+			bool e2Seen = CoreData.BiologistStat.ContainsKey (2);
+			bool e3Seen = CoreData.BiologistStat.ContainsKey (3);
+			bool e4Seen = CoreData.BiologistStat.ContainsKey (4);
 			foreach (Character chara in CoreData.Chars) {
 				if (chara == craft || !chara.Active) {
 					continue;
@@ -199,6 +203,9 @@ namespace Marine.Scene
 					chara.SetLit ();
 				}
 			}
+			mainData.E2Found |= !e2Seen && CoreData.BiologistStat.ContainsKey (2);
+			mainData.E3Found |= !e3Seen && CoreData.BiologistStat.ContainsKey (3);
+			mainData.E4Found |= !e4Seen && CoreData.BiologistStat.ContainsKey (4);
 		}
 
 		/// <summary>

@@ -127,9 +127,10 @@ namespace Marine.Scene
 		/// <summary>
 		/// Reads the record that TitleScene.checkSettings reads back into CoreData and mainData,
 		/// and puts the craft at the respawn point. The title has already taken the settings. A
-		/// record that is missing, too short or fails its checksum leaves the new game as it is.
+		/// record that is missing, too short or fails its checksum leaves the new game as it is
+		/// and gives false.
 		/// </summary>
-		protected void loadRecord ()
+		protected bool loadRecord ()
 		{
 			// A temporary file alone is a record whose replacing was cut short.
 			string filePath = File.Exists (Config.RecordFilePath) ? Config.RecordFilePath : Config.TmpRecordPath;
@@ -140,17 +141,17 @@ namespace Marine.Scene
 				isRecord = false;
 			}
 			if (!File.Exists (filePath)) {
-				return;
+				return false;
 			}
 			byte[] fileBytes = File.ReadAllBytes (filePath);
 			if (fileBytes.Length < 4) {
-				return;
+				return false;
 			}
 			string totalText;
 			if (isRecord) {
 				totalText = Encoding.Unicode.GetString (fileBytes, 4, fileBytes.Length - 4);
 				if (CoreData.GetRecordCheckSum (totalText) != BitConverter.ToInt32 (fileBytes, 0)) {
-					return;
+					return false;
 				}
 			} else {
 				totalText = Encoding.Unicode.GetString (fileBytes, 0, fileBytes.Length - 4);
@@ -253,6 +254,7 @@ namespace Marine.Scene
 			craft.UpdateMaxHealth (countRecorded (CoreData.ScalesStat));
 			craft.Health = craft.MaxHealth;
 			inventory.FillWithO2 ();
+			return true;
 		}
 
 		private static void appendStat (StringBuilder buff, string tag, Dictionary<int, int> stat)

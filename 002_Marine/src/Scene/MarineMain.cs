@@ -38,7 +38,7 @@ namespace Marine.Scene
 			CoreData.CraftRespawnY = craft.Pos.Y;
 			CoreData.Inventory.FillWithO2 ();
 			if (gameData.LoadRecord) {
-				loadRecord ();
+				gameData.LoadRecord = loadRecord ();
 			}
 
 			mainData.NoticeView = new NoticeView ();
