@@ -24,7 +24,7 @@ namespace Marine.Tests
 			return actors.OrderBy(actor => Math.Abs(actor.Pos.X - Config.CraftStartPosX) + Math.Abs(actor.Pos.Y - Config.CraftStartPosY)).First();
 		}
 
-		static List<SpawnPoint> enemyPoints()
+		internal static List<SpawnPoint> enemyPoints()
 		{
 			return CoreData.SpawnDef.Areas.SelectMany(row => row).SelectMany(area => area.EPoints).ToList();
 		}

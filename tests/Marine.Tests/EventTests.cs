@@ -102,7 +102,7 @@ namespace Marine.Tests
 			Game game = Game.QuietDive();
 			MainData main = game.MainData;
 			main.EventFlags.Remove(EventDef.FlagSneakingInst);
-			SpawnPoint point = CoreData.SpawnDef.Areas.SelectMany(row => row).SelectMany(area => area.EPoints).First(p => p.EnemyDefIndex == 2);
+			SpawnPoint point = EnemyTests.enemyPoints().First(p => p.EnemyDefIndex == 2);
 			// The Quiet wakes once the camera has followed the craft to it.
 			for (int i = 0; i < 100 && !CoreData.BiologistStat.ContainsKey(2); i++)
 			{
