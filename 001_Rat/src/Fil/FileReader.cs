@@ -26,7 +26,10 @@ namespace Rat.Fil
 		}
 		~FileReader()
 		{
-			sr.Close();
+			if (sr != null)
+			{
+				sr.Close();
+			}
 		}
 		public void ReadNext()
 		{
