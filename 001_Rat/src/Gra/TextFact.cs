@@ -38,11 +38,13 @@ namespace Rat.Gra
 				foreach(char c in charDef_)
 				{
 					if(charDef.ContainsKey(c)){
-						// A duplicate is reported, yet the following Add still throws for a key
-						// already in the dictionary.
+						// A duplicate is reported and keeps the glyph index of its first position.
 						ErrorManager.Enqueue("TextFact Errr  " + c);
 					}
-					charDef.Add(c , i);
+					else
+					{
+						charDef.Add(c , i);
+					}
 					i++;
 				}
 			}
