@@ -22,8 +22,8 @@ namespace Rat.Inp
 		/// </summary>
 		private int deviceIndex;
 		/// <summary>
-		/// Never assigned in the shown code, so it keeps its initial value and the touch queries
-		/// see no press.
+		/// Refreshed by Update from the first touch point; holds the initial value when no touch
+		/// is present.
 		/// </summary>
 		private TouchData lastTouchData = new TouchData();
 		private TouchData oldTouchData = new TouchData();
@@ -59,6 +59,8 @@ namespace Rat.Inp
 			// Saves the previous frame's touch before the new one is read so GetTouchSubPos can
 			// form a per-frame delta.
 			oldTouchData = lastTouchData;
+			var touches = Touch.GetData(deviceIndex);
+			lastTouchData = (touches.Count > 0) ? touches[0] : new TouchData();
 			
 			// Runs before this frame's time is added, so a counter above the start time drops back
 			// by one interval and climbs past it again later. Example: start 0.4, interval 0.1,

@@ -1,5 +1,5 @@
 // Stand-in for the PlayStation Mobile runtime (Sce.PlayStation.Core.Input): one touch point.
-// The stand-in has no touch screen, so nothing fills it.
+// The stand-in has no touch screen, so Touch.GetData returns none.
 
 namespace Sce.PlayStation.Core.Input
 {
