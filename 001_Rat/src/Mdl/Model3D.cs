@@ -107,8 +107,17 @@ namespace Rat.Mdl
 			{
 				Name = fr.GetAndNext();
 
-				fr.ReadNext();
-				TextureHasAlpha = bool.Parse(fr.GetAndNext());
+				// An empty name leaves no token, so the label is then read in its place.
+				string token = fr.GetAndNext();
+				if (token != "TextureHasAlpha")
+				{
+					Name = "";
+					TextureHasAlpha = bool.Parse(token);
+				}
+				else
+				{
+					TextureHasAlpha = bool.Parse(fr.GetAndNext());
+				}
 				fr.ReadNext();
 				VColorHasAlpha = bool.Parse(fr.GetAndNext());
 				fr.ReadNext();
