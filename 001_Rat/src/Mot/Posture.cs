@@ -168,12 +168,12 @@ namespace Rat.Mot
 				if( leftKeyNext == 0)	// 1st time
 				{
 					leftKeyIndex = 0;
-					leftKeyNext = 1;
+					leftKeyNext = Math.Min( 1, motionRef.KeyFrames.Count - 1);
 					timeRate = 0.0f;
 				}
 				else if( leftKeyNext <= -1)	// out of time
 				{
-					leftKeyIndex = motionRef.KeyFrames.Count -1 - 1;// 1 from last
+					leftKeyIndex = Math.Max( 0, motionRef.KeyFrames.Count -1 - 1);// 1 from last
 					leftKeyNext = motionRef.KeyFrames.Count -1;
 					timeRate = 1.0f;
 				}
