@@ -97,7 +97,7 @@ namespace Rat
 			Vector3 v = pos - lookAt;
 			float dist = v.Length();
 			Vector3 z = v / dist;
-			Vector3 newPos = v / dist;
+			Vector3 newPos = pos + z * sub;
 			// The same camera-on-target guard as SetPosLookAtUp, checked before moving.
 			if(newPos.X == lookAt.X && newPos.Y == lookAt.Y && newPos.Z == lookAt.Z)return;
 			// A negative sub moves the camera toward lookAt; this check is meant to stop the move
@@ -106,7 +106,7 @@ namespace Rat
 			{
 				Vector3 d1 = newPos - lookAt;
 				Vector3 d2 = newPos - pos;	
-				if( d1.Length() >= d2.Length())return;
+				if( d2.Length() >= dist)return;
 			}
 			
 			pos = pos + z * sub;
@@ -141,12 +141,13 @@ namespace Rat
 				}				
 			}
 			
+			newPos = pos + z * change;
 			if(newPos.X == lookAt.X && newPos.Y == lookAt.Y && newPos.Z == lookAt.Z)return;
 			if( change < 0.0f)
 			{
 				Vector3 d1 = newPos - lookAt;
 				Vector3 d2 = newPos - pos;	
-				if( d1.Length() >= d2.Length())return;
+				if( d2.Length() >= dist)return;
 			}
 			
 			pos = pos + z * change;
