@@ -1027,6 +1027,7 @@ namespace Rat
       /// </summary>
       public void ClearMesh()
       {
+        lock (mainSync)
         lock (meshListSync)
         {
           // Every mesh is disposed and then the dictionary is emptied, so draw requests naming
