@@ -55,7 +55,10 @@ namespace Rat.Scn
 						continue;
 					}
 					lock(sync){
-						if(finish == true)break;	
+						if(finish == true){
+							finished = true;
+							break;
+						}
 					}
 					long curTime = watch.ElapsedMilliseconds;
 					long subMs = curTime - prevTime;
