@@ -293,9 +293,8 @@ public abstract class Armed : EnemyBase {
 		
 		//視界の光
 		for(int i=0 ; i<3 ; i+=1){
-			// Each fan wedge writes 12 floats, while this check only requires room for one more.
-			// Callers must size EnemyLitSpot so that whole wedges fit.
-			if(CoreData.EnemyLitCount +1 <= CoreData.EnemyLitSpot.Count){
+			// Each fan wedge writes 12 floats, so the check requires room for all of them.
+			if(CoreData.EnemyLitCount +12 <= CoreData.EnemyLitSpot.Count){
 				var angleRad = Angle.Rad;
 				var leftAngleRad  = angleRad - (float)Math.PI/6;
 				// The three wedges together cover 60 degrees, from -30 to +30 around the facing
@@ -326,7 +325,7 @@ public abstract class Armed : EnemyBase {
 		}
 		
 		//有効射程の表示
-		if(CoreData.EnemyLitCount +2 <= CoreData.EnemyLitSpot.Count){
+		if(CoreData.EnemyLitCount +24 <= CoreData.EnemyLitSpot.Count){
 			CoreData.EnemyLitSpot[CoreData.EnemyLitCount +  0] = Pos.X - EffectiveRangeMin;
 			CoreData.EnemyLitSpot[CoreData.EnemyLitCount +  1] = Pos.Y - EffectiveRangeMin;
 			CoreData.EnemyLitSpot[CoreData.EnemyLitCount +  2] = 285; CoreData.EnemyLitSpot[CoreData.EnemyLitCount +3]  = 97;
