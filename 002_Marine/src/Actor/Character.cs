@@ -131,6 +131,7 @@ namespace Marine.Actor {
 				this.Sleeping = true;
 				this.TranquilTime = 10.0f;
 				this.TranquilImmuneTime = 10.0f;
+				this.TranquilStore = 0.0f;
 			}
 		}
 
