@@ -105,7 +105,7 @@ public class ExplosiveShot : EnemyBase {
 		
 		//キャラクターと接触したとき
 		var hited = CheckCollvsColl (CoreData.PCraftRef);
-		if(hited){
+		if(hited && !dead){
 			//爆発
 			die();
 		}
