@@ -101,6 +101,32 @@ namespace Marine.Tests
 		}
 
 		[Fact]
+		public void TheBossFiresItsVolleyAtACraftAboveOneShotAtATime()
+		{
+			Game game = Game.QuietDive();
+			SpawnPoint point = enemyPoints().Single(p => p.EnemyDefIndex == 108);
+			List<int> shotFrames = new List<int>();
+			for (int i = 0; i < 40; i++)
+			{
+				// Kept whole and held more than 30 above the boss.
+				CoreData.PCraftRef.Health = CoreData.PCraftRef.MaxHealth;
+				moveCraft(point.PosX + 10.0f, point.PosY + 60.0f);
+				game.Frames(1);
+				if (game.TakeOutput().Contains("sound: /Application/Data/SE/hit_effect_heavy-001_pitch_echo_22k16mono.wav"))
+				{
+					shotFrames.Add(i);
+				}
+			}
+			Assert.Equal(4, shotFrames.Count);
+			Assert.Equal(4, CoreData.Chars.OfType<HybridShot>().Count());
+			// The shots leave 0.2 s apart.
+			for (int n = 1; n < shotFrames.Count; n++)
+			{
+				Assert.InRange(shotFrames[n] - shotFrames[n - 1], 5, 7);
+			}
+		}
+
+		[Fact]
 		public void PlacedPickUpsReachTheInventoryAndTheRecordWithTheirNotices()
 		{
 			Game game = Game.QuietDive();

@@ -170,10 +170,10 @@ namespace Marine.Actor
 						// Each threshold needs its shotCount, so one shot fires per frame at most;
 						// the first, slot 2, fires on the first frame the attack runs because the
 						// timer has already dropped below 3.0.
-						if (attackTime<2.4f && shotCount==0){toShot = 3;}
-						if (attackTime<2.6f && shotCount==1){toShot = 1;}
-						if (attackTime<2.8f && shotCount==2){toShot = 0;}
-						if (attackTime<3.0f && shotCount==3){toShot = 2;}
+						if (attackTime<2.4f && shotCount==3){toShot = 3;}
+						if (attackTime<2.6f && shotCount==2){toShot = 1;}
+						if (attackTime<2.8f && shotCount==1){toShot = 0;}
+						if (attackTime<3.0f && shotCount==0){toShot = 2;}
 						if (toShot>=0)
 						{						
 
@@ -393,7 +393,7 @@ namespace Marine.Actor
 
 
 			// ----- Set Light Spots by Enemy -----
-			if (CoreData.EnemyLitCount+2<=CoreData.EnemyLitSpot.Count)
+			if (CoreData.EnemyLitCount+24<=CoreData.EnemyLitSpot.Count)
 			{
 				CoreData.EnemyLitSpot[CoreData.EnemyLitCount    ]=headX-50.0f;
 				CoreData.EnemyLitSpot[CoreData.EnemyLitCount+1]=headY-50.0f;
