@@ -105,6 +105,16 @@ namespace Marine.Tests
 				Assert.Equal(9, CoreData.Inventory.GetAmmoCount(0));
 			}
 
+			// An explosive shell that flies out its range in open water blasts all the same.
+			game.Frames(70);
+			CoreData.Shells.Clear();
+			Game.Equip(WeaponType.Explosive, 10);
+			game.Press("R");
+			game.TakeOutput();
+			game.Frames(60);
+			Assert.Empty(CoreData.Shells);
+			Assert.Contains("sound: /Application/Data/SE/explosion_medium_distant-001_22k16mono.wav", game.TakeOutput());
+
 			game.Frames(70);
 			Game.Equip(WeaponType.Burst, 0);
 			game.TakeOutput();

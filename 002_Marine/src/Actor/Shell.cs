@@ -124,8 +124,7 @@ namespace Marine.Actor
                 }
             }
 
-            // When lifetime runs out, the extinction handler runs before removal. Running out of
-            // distance removes the shell without it.
+            // When lifetime or distance runs out, the extinction handler runs before removal.
             if (LifeTime > 0f)
             {
                 LifeTime -= subTime;
@@ -138,6 +137,7 @@ namespace Marine.Actor
 
             if (TravelDistance <= 0 && RemoveMe == false)
             {
+                solveExtionction();
                 RemoveMe = true;
             }
 
