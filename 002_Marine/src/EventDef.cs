@@ -104,9 +104,8 @@ namespace Marine
 
 			while(reader.Get() != null)
 			{
-				// Takes the first two characters without a length check, so a line shorter than
-				// two characters here throws.
-				if(reader.Get().Substring(0, 2) == "//")
+				// A line starting with two slashes is a comment and is skipped.
+				if(reader.Get().StartsWith("//", System.StringComparison.Ordinal))
 				{
 					reader.ReadNext();
 					continue;
@@ -231,6 +230,10 @@ namespace Marine
 					newDef.SType = StepType.LastBGM;
 
 					currentStep.Add(newDef);
+				}
+				else
+				{
+					reader.ReadNext();
 				}
 			}
 

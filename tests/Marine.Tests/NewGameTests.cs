@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Marine;
 using Marine.Map;
 using Marine.Scene;
@@ -35,6 +37,13 @@ namespace Marine.Tests
 			// The tiles around the start are loaded and meshed before the dive begins.
 			Assert.NotNull(CoreData.MapDefs[MapDef.XToIndex(Config.CraftStartPosX), MapDef.YToIndex(Config.CraftStartPosY)]);
 			Assert.Equal(Config.CraftStartPosX, CoreData.PCraftRef.Pos.X);
+
+			// An event file with a line that is no directive still loads.
+			string events = Path.Combine(Path.GetTempPath(), "marine-events.txt");
+			File.WriteAllText(events, "@Name\nTest\nx\n@Unknown\n@Shake\n");
+			EventDef defs = new EventDef();
+			Assert.True(Task.Run(() => defs.LoadFromFile(events)).Wait(10000));
+			Assert.Equal(StepType.Shake, Assert.Single(defs.Defs["Test"]).SType);
 		}
 
 		[Fact]
