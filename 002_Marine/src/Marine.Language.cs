@@ -35,8 +35,8 @@ namespace Marine
             int num = 0;
             // A trailing key with no value is dropped. A duplicate key makes Add throw.
             while (num < array.Length - 1) {
-                // A token of fewer than two characters makes Substring throw.
-                if (array[num].Substring(0, 2) == "//") {
+                // A token starting with two slashes is a comment and is skipped.
+                if (array[num].StartsWith("//", StringComparison.Ordinal)) {
                     num++;
                 }
                 else {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Marine;
 using Marine.Map;
@@ -49,6 +50,13 @@ namespace Marine.Tests
 		[Fact]
 		public void TheLanguageChosenOnTheTitleIsLoaded()
 		{
+			// A word file with a one-character key loads whole.
+			string words = Path.Combine(Path.GetTempPath(), "marine-words.txt");
+			File.WriteAllText(words, "// words\nx\ty\nkey\tvalue\n", Encoding.Unicode);
+			Language.LoadFromFile(LanguageID.English, words);
+			Assert.Equal("y", Language.Words["x"]);
+			Assert.Equal("value", Language.Words["key"]);
+
 			Game game = new Game();
 			game.Press("Down");
 			game.Press("Circle");
