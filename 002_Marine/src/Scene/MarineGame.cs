@@ -47,6 +47,7 @@ namespace Marine.Scene
             // Update timing covers only this method. Frame timing, taken in updateFPS, covers the
             // whole interval between calls.
             gameData.UpdateTime.SetBeginTime(gameData.Stopwatch.ElapsedMilliseconds);
+            updateDebugBegin();
             // アプリ終了チェック
             if (true == appData.ExitApp)
             {
@@ -71,6 +72,7 @@ namespace Marine.Scene
             // ドロープロトコル切り替え
             updateDrawProtcol(out drawEnable, out waitForDraw);
             
+            updateDebugEnd();
             gameData.UpdateTime.SetEndTime(gameData.Stopwatch.ElapsedMilliseconds);
 
             return closing;
@@ -718,6 +720,7 @@ namespace Marine.Scene
             // the views.
             createSpriteRect();
             this.createSpriteCommon();
+            this.createDebugSpriteCommon();
 
             gameData.UpdateSpriteTime.SetEndTime(gameData.Stopwatch.ElapsedMilliseconds);
             
