@@ -137,6 +137,7 @@ namespace Marine.View
                 }
                 else
                 {
+                    n.UWidth = VSDefs.Number.Base.W;
                     switch (word[idx])
                     {
                         case '%':
@@ -171,8 +172,8 @@ namespace Marine.View
                         case '/':
                             n.SpriteU = VSDefs.Number.Slush.U;
                             n.SpriteV = VSDefs.Number.Slush.V;
-                            // Only the slash changes UWidth, and no other branch resets it; a slot
-                            // that once showed '/' keeps the narrow width for later digits.
+                            // Only the slash changes UWidth; every other glyph uses the base width
+                            // set before the switch.
                             n.UWidth = VSDefs.Number.Slush.W;
                             break;
                         default:
