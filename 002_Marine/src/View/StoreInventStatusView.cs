@@ -160,9 +160,10 @@ namespace Marine.View
             Texts[0].PosY = 138;
 
             Help.TriButton sBut = new Help.TriButton(this , 280 , 150);
-            // This icon is not put into Icons, so InitText never removes it and it remains on
-            // screen after the mode changes; InitEquipWep does the same.
+            // This icon is put into Icons, so InitText removes it when the mode changes;
+            // InitEquipWep does the same.
             SubWindow.Add(sBut);
+            Icons.Add(sBut);
 
             Texts[1].Text = Language.Words["ソート"];
             Texts[1].PosX = 300;
@@ -209,12 +210,14 @@ namespace Marine.View
 
             Help.TriButton sBut = new Help.TriButton(this, 230, 150);
             SubWindow.Add(sBut);
+            Icons.Add(sBut);
             Texts[1].Text = Language.Words["ソート"];
             Texts[1].PosX = 250;
             Texts[1].PosY = 138;
 
             Help.SqButton qButton1 = new Help.SqButton(this, 380, 150);
             SubWindow.Add(qButton1);
+            Icons.Add(qButton1);
             Texts[2].Text = Language.Words["武装破棄"];
             Texts[2].PosX = 405;
             Texts[2].PosY = 138;
