@@ -480,9 +480,9 @@ namespace Marine.Scene
 		/// </summary>
 		private static void addScreenSpriter (SpriteFact spriter, float texSize, BlendMode blend)
 		{
-			spriter.SetScrreen (0.0f, 0.0f, 960.0f, 544.0f);
+			spriter.SetScrreen (0.0f, 0.0f, Config.MainBuffSizeW, Config.MainBuffSizeH);
 			spriter.ClearRect ();
-			spriter.AddRect (0.0f, 544.0f, 960.0f, 0.0f, 0.0f, texSize, texSize, 0.0f);
+			spriter.AddRect (0.0f, Config.MainBuffSizeH, Config.MainBuffSizeW, 0.0f, 0.0f, texSize, texSize, 0.0f);
 			endWorldSpriter (spriter);
 			Renderer.Instance ().AddRenderRequestGroup ("", false, new Vector4 (0.0f, 0.0f, 0.0f, 1.0f), false, false, blend, Renderer.ShaderID.Sprite);
 			addMeshRequest (spriter.GetMeshName (), Matrix4.Identity, 1.0f, 1.0f, 1.0f, 1.0f, null);

@@ -252,9 +252,8 @@ namespace Marine.Scene
 			unlockAchievement (Achievements.IDMusic1, discs >= Achievements.MusicCount1);
 			unlockAchievement (Achievements.IDMusic2, discs >= Achievements.MusicCount2);
 
-			// Unique weapons carry their id 1 to 4, in the order of the weapon achievements; the
-			// inventory holds 24 weapons.
-			for (int i = 0; i < 24; i++) {
+			// Unique weapons carry their id 1 to 4, in the order of the weapon achievements.
+			for (int i = 0; i < Config.InventoryWeaponSize; i++) {
 				Weapon weapon = CoreData.Inventory.GetWeaponRef (i);
 				if (weapon.Exist && weapon.Origin == Origin.Unique) {
 					unlockAchievement (Achievements.IDWeaponA + weapon.UniqueWeaponID - 1, true);

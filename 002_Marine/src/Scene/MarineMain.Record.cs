@@ -35,19 +35,19 @@ namespace Marine.Scene
 			buff.AppendLine ("<Inventory> O2:" + inventory.GetO2 () + " Selection:" + inventory.GetSelectionIndex ());
 			// A weapon a line: exist, origin, type, level, ammo, max ammo, weight, unique id, the
 			// four mods and their levels, no-drop, new.
-			buff.AppendLine ("<Weapons> Count:24");
-			for (int i = 0; i < 24; i++) {
+			buff.AppendLine ("<Weapons> Count:" + Config.InventoryWeaponSize);
+			for (int i = 0; i < Config.InventoryWeaponSize; i++) {
 				Weapon weapon = inventory.GetWeaponRef (i);
 				buff.Append ((weapon.Exist ? 1 : 0) + " " + (int)weapon.Origin + " " + (int)weapon.WType + " " + weapon.BaseLevel + " " +
 					weapon.InitAmmoCount + " " + weapon.MaxAmmoCount + " " + weapon.BaseWeight + " " + weapon.UniqueWeaponID);
-				for (int m = 0; m < 4; m++) {
+				for (int m = 0; m < Config.MaxModCount; m++) {
 					buff.Append (" " + (int)weapon.Mods [m] + " " + weapon.ModLevels [m]);
 				}
 				buff.AppendLine (" " + (weapon.IsNoDrop ? 1 : 0) + " " + (weapon.IsNew ? 1 : 0));
 			}
 			// A slot a line: its weapon index and ammo.
-			buff.AppendLine ("<Equipments> Count:4");
-			for (int i = 0; i < 4; i++) {
+			buff.AppendLine ("<Equipments> Count:" + Config.EquipmentSize);
+			for (int i = 0; i < Config.EquipmentSize; i++) {
 				buff.AppendLine (inventory.GetEquipRef (i).WeaponIndex + " " + inventory.GetEquipRef (i).AmmoCount);
 			}
 
@@ -177,9 +177,9 @@ namespace Marine.Scene
 				int maxAmmo = readInt (words, ref iter);
 				int weight = readInt (words, ref iter);
 				int uniqueID = readInt (words, ref iter);
-				Modifier[] mods = new Modifier[4];
-				int[] modLevels = new int[4];
-				for (int m = 0; m < 4; m++) {
+				Modifier[] mods = new Modifier[Config.MaxModCount];
+				int[] modLevels = new int[Config.MaxModCount];
+				for (int m = 0; m < Config.MaxModCount; m++) {
 					mods [m] = (Modifier)readInt (words, ref iter);
 					modLevels [m] = readInt (words, ref iter);
 				}
@@ -194,7 +194,7 @@ namespace Marine.Scene
 				inventory.GetEquipRef (i).AmmoCount = readInt (words, ref iter);
 			}
 			// The selection goes round the equipped slots until it is the recorded one.
-			for (int i = 0; i < 4 && inventory.GetSelectionIndex () != selection; i++) {
+			for (int i = 0; i < Config.EquipmentSize && inventory.GetSelectionIndex () != selection; i++) {
 				inventory.SelectNext ();
 			}
 			inventory.SetO2 (o2);
