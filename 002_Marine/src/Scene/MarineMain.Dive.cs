@@ -20,7 +20,7 @@ namespace Marine.Scene
 		/// The camera looks straight down from the height at which 50 units above and below the
 		/// craft are in view, as CampScene leaves it.
 		/// </summary>
-		protected static readonly float DiveCameraDistance = PerspectCamera.CalcuCameraDistance (70.0f, 50.0f);
+		protected static readonly float DiveCameraDistance = PerspectCamera.CalcuCameraDistance (Config.MainFOV, 50.0f);
 
 		protected void resetCamera ()
 		{
