@@ -100,11 +100,10 @@ namespace Rat
 			Vector3 newPos = pos + z * sub;
 			// The same camera-on-target guard as SetPosLookAtUp, checked before moving.
 			if(newPos.X == lookAt.X && newPos.Y == lookAt.Y && newPos.Z == lookAt.Z)return;
-			// A negative sub moves the camera toward lookAt; this check is meant to stop the move
+			// A negative sub moves the camera toward lookAt; this check stops the move
 			// before it reaches or passes the target.
 			if( sub < 0.0f)
 			{
-				Vector3 d1 = newPos - lookAt;
 				Vector3 d2 = newPos - pos;	
 				if( d2.Length() >= dist)return;
 			}
@@ -121,7 +120,6 @@ namespace Rat
 			Vector3 v = pos - lookAt;
 			float dist = v.Length();
 			Vector3 z = v / dist;
-			Vector3 newPos = v / dist;
 			
 			float change = maxChange;
 			if(target < dist)
@@ -141,11 +139,10 @@ namespace Rat
 				}				
 			}
 			
-			newPos = pos + z * change;
+			Vector3 newPos = pos + z * change;
 			if(newPos.X == lookAt.X && newPos.Y == lookAt.Y && newPos.Z == lookAt.Z)return;
 			if( change < 0.0f)
 			{
-				Vector3 d1 = newPos - lookAt;
 				Vector3 d2 = newPos - pos;	
 				if( d2.Length() >= dist)return;
 			}
