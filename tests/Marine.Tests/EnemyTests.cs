@@ -127,6 +127,28 @@ namespace Marine.Tests
 		}
 
 		[Fact]
+		public void TheBlockThatHearsTheCraftRamsIntoIt()
+		{
+			Game game = Game.QuietDive();
+			PlayerCraft craft = CoreData.PCraftRef;
+			SpawnPoint point = enemyPoints().Single(p => p.EnemyDefIndex == 9);
+			moveCraft(point.PosX - 40.0f, point.PosY);
+			game.Frames(1);
+			Ambusher block = Assert.Single(CoreData.Chars.OfType<Ambusher>());
+			float startX = block.Pos.X;
+			// Heard while it passes just out of the block's reach, then held there.
+			craft.Veloc.Y = PlayerCraft.MaxMoveSpeed;
+			for (int i = 0; i < 60; i++)
+			{
+				moveCraft(startX - 19.0f, block.Pos.Y);
+				game.Frames(1);
+			}
+			Assert.True(block.Pos.X < startX - 2.0f);
+			// Its ram outweighs a new craft's whole health.
+			Assert.Equal(0, craft.Health);
+		}
+
+		[Fact]
 		public void PlacedPickUpsReachTheInventoryAndTheRecordWithTheirNotices()
 		{
 			Game game = Game.QuietDive();

@@ -188,6 +188,8 @@ namespace Marine.Actor
 					// The ram starts in the same frame the wind-up reaches zero or below, so no
 					// frame is spent idle between them.
 					attackTime = AttackTime; 
+					// The ram sets off toward where the craft is now, at ChargeSpeed.
+					accelerateToWorldPos ( CoreData.PCraftRef.Pos.X, CoreData.PCraftRef.Pos.Y, ChargeSpeed, ChargeSpeed );
 					WorldSE.PlaySound ( ( int )MarineSE.BladeID, 1, Pos.X, Pos.Y ); //アクセントにエフェクト
 					
 					//疑似ベクトルから一定間隔のエフェクト生成
