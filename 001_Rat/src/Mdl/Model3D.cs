@@ -192,7 +192,13 @@ namespace Rat.Mdl
 					Parts[i].Material.ColorG = float.Parse(fr.GetAndNext());
 					Parts[i].Material.ColorB = float.Parse(fr.GetAndNext());
 					Parts[i].Material.ColorA = float.Parse(fr.GetAndNext());
-					Parts[i].Material.TexPath = fr.GetAndNext();
+					// An empty path leaves no token, so the next part's begin index or the closing
+					// "}" is then found in its place, and is left for the next read.
+					int nextBeginIndex;
+					if (fr.Get() != "}" && !int.TryParse(fr.Get(), out nextBeginIndex))
+					{
+						Parts[i].Material.TexPath = fr.GetAndNext();
+					}
 				}
 
 				// This consumes the closing "}", so the next model begins at "Model".
@@ -295,8 +301,8 @@ namespace Rat.Mdl
 				sw.Write(Parts[i].Material.ColorA.ToString("E3"));
 				sw.Write("\t");
 				sw.Write(Parts[i].Material.TexPath);
-				// The trailing tab ends the texture path token, and an empty path then disappears
-				// as a token when the file is read back.
+				// The trailing tab ends the texture path token. An empty path leaves no token, and
+				// LoadFromStream then keeps the empty default.
 				sw.Write("\t");	// 終了文字でもあるので追加
 				sw.Write("\n");
 			}
