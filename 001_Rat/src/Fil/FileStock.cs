@@ -28,7 +28,7 @@ namespace Rat.Fil
 		//singleton
 		private static FileStock instance;
 		private bool finish;
-	    private static FileStock Instance()
+	    public static FileStock Instance()
 		{
 			if(instance == null)
 			{
