@@ -187,8 +187,19 @@ namespace Rat.Mdl
 				{
 					Parts[i].BeginIndex = int.Parse(fr.GetAndNext());
 					Parts[i].IndexCount = int.Parse(fr.GetAndNext());
-					Parts[i].Material.Name = fr.GetAndNext();
-					Parts[i].Material.ColorR = float.Parse(fr.GetAndNext());
+					// An empty material name leaves no token, so the red value is then read in its
+					// place.
+					string nameOrRed = fr.GetAndNext();
+					float red;
+					if (float.TryParse(nameOrRed, out red))
+					{
+						Parts[i].Material.ColorR = red;
+					}
+					else
+					{
+						Parts[i].Material.Name = nameOrRed;
+						Parts[i].Material.ColorR = float.Parse(fr.GetAndNext());
+					}
 					Parts[i].Material.ColorG = float.Parse(fr.GetAndNext());
 					Parts[i].Material.ColorB = float.Parse(fr.GetAndNext());
 					Parts[i].Material.ColorA = float.Parse(fr.GetAndNext());
@@ -301,8 +312,8 @@ namespace Rat.Mdl
 				sw.Write(Parts[i].Material.ColorA.ToString("E3"));
 				sw.Write("\t");
 				sw.Write(Parts[i].Material.TexPath);
-				// The trailing tab ends the texture path token. An empty path leaves no token, and
-				// LoadFromStream then keeps the empty default.
+				// The trailing tab ends the texture path token. An empty name or path leaves no
+				// token, and LoadFromStream then keeps the empty default.
 				sw.Write("\t");	// 終了文字でもあるので追加
 				sw.Write("\n");
 			}
